@@ -5,6 +5,13 @@ using enums;
 
 public static class Property {
 
+	/// <summary>
+	/// The areas of the map, MAP_01 first.
+	/// </summary>
+	public enum TAG_MAP_AREA {
+		MAP_01, MAP_02, MAP_03, MAP_04, MAP_05, MAP_06, MAP_07, MAP_08, MAP_09, MAP_10, MAP_11,
+	}
+
 	public static string BundleIdentifier 			= "jp.brarovik.ennawabari";	// 国際用のバンドルID
 
 	public static string BundleIdentifierJP 		= "jp.brarovik.nawabari";		// 日本用のバンドルID

@@ -74,7 +74,7 @@ public class UIMultiResult : UIRetryMenuBase
 		}
 
 		//LINEの採用
-		Transform lineBtnTrans = base.transform.FindChild("Panel Rank/Button Line");
+		Transform lineBtnTrans = base.transform.FindChild("Panel Map/Panel Rank/Button Line");
 		if(lineBtnTrans != null)
 		{
 			NGUITools.SetActive(lineBtnTrans.gameObject, Native.checkInstallPackage("jp.naver.line.android"));

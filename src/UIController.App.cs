@@ -1,0 +1,4 @@
+public partial class UIController
+{
+	protected ApplicationManager App { get { return ApplicationManager.GetInstance(); } }
+}
