@@ -57,11 +57,17 @@ public class Commands
 	}
 
 	/// <summary>
-	/// The one active object whose hierarchy path ends with the path.
+	/// The one active object whose hierarchy path ends with the path (a copy's "(Clone)" may be left out); among
+	/// several, the one on the screen.
 	/// </summary>
 	public static GameObject Find(string path)
 	{
-		List<GameObject> found = Engine.AllObjects().Where(go => go.activeInHierarchy && Engine.PathEndsWith(go.transform, path)).ToList();
+		List<GameObject> found = Engine.AllObjects().Where(go => go.activeInHierarchy && (Engine.PathEndsWith(go.transform, path) || Engine.PathEndsWith(go.transform, path + "(Clone)"))).ToList();
+		if (found.Count > 1)
+		{
+			Vector3 centre = GameObject.Find("UI Root (2D)/Anchor Center").transform.position;
+			found = found.Where(go => OnScreen(go.transform.position - centre)).ToList();
+		}
 		if (found.Count != 1)
 		{
 			Console.WriteLine(found.Count == 0 ? "error: no active " + path : "error: more than one " + path);
@@ -207,8 +213,7 @@ public class Commands
 	{
 		foreach (Transform child in t)
 		{
-			Vector3 p = child.position - centre;
-			if (!child.gameObject.activeSelf || Math.Abs(p.x) > UnityEngine.Screen.width / 2 + 1 || Math.Abs(p.y) > UnityEngine.Screen.height / 2 + 1)
+			if (!child.gameObject.activeSelf)
 			{
 				continue;
 			}
@@ -219,12 +224,17 @@ public class Commands
 				text = "texture " + texture.mainTexture.width + "x" + texture.mainTexture.height;
 			}
 			string name = child.GetComponent<UIButtonMessage>() != null ? "[" + child.name + "]" : child.name;
-			if (!string.IsNullOrEmpty(text) || name.StartsWith("["))
+			if ((!string.IsNullOrEmpty(text) || name.StartsWith("[")) && OnScreen(child.position - centre))
 			{
 				sb.AppendLine("  " + name + (string.IsNullOrEmpty(text) ? string.Empty : ": " + text));
 			}
 			Widgets(child, centre, sb);
 		}
+	}
+
+	private static bool OnScreen(Vector3 p)
+	{
+		return Math.Abs(p.x) <= UnityEngine.Screen.width / 2 + 1 && Math.Abs(p.y) <= UnityEngine.Screen.height / 2 + 1;
 	}
 
 	/// <summary>

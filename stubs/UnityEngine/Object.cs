@@ -8,14 +8,17 @@ namespace UnityEngine
 	/// <summary>Base of everything the engine owns; a destroyed object compares equal to null.</summary>
 	public class Object
 	{
-		private string m_Name = string.Empty;
+		internal string m_Name = string.Empty;
 		internal bool m_Destroyed;
 
+		/// <summary>A component's name is its game object's.</summary>
 		public string name
 		{
-			get { Component c = this as Component; return c != null ? c.gameObject.m_Name : m_Name; }
-			set { Component c = this as Component; if (c != null) { c.gameObject.m_Name = value; } else { m_Name = value; } }
+			get { return Owner.m_Name; }
+			set { Owner.m_Name = value; }
 		}
+
+		private Object Owner { get { Component c = this as Component; return c != null ? c.gameObject : this; } }
 
 		private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
@@ -54,7 +57,6 @@ namespace UnityEngine
 
 	public class GameObject : Object
 	{
-		internal string m_Name;
 		internal bool m_ActiveSelf = true;
 		internal readonly List<Component> m_Components = new List<Component>();
 		private readonly Transform m_Transform;
