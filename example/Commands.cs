@@ -57,12 +57,13 @@ public class Commands
 	}
 
 	/// <summary>
-	/// The one active object whose hierarchy path ends with the path (a copy's "(Clone)" may be left out); among
-	/// several, the one on the screen.
+	/// The one active object with a behaviour or a collider whose hierarchy path ends with the path (a copy's
+	/// "(Clone)" may be left out); among several, the one on the screen.
 	/// </summary>
 	public static GameObject Find(string path)
 	{
-		List<GameObject> found = Engine.AllObjects().Where(go => go.activeInHierarchy && (Engine.PathEndsWith(go.transform, path) || Engine.PathEndsWith(go.transform, path + "(Clone)"))).ToList();
+		List<GameObject> found = Engine.AllObjects().Where(go => go.activeInHierarchy && (go.GetComponent<Behaviour>() != null || go.GetComponent<Collider>() != null)
+			&& Matches(go.transform, path)).ToList();
 		if (found.Count > 1)
 		{
 			Vector3 centre = GameObject.Find("UI Root (2D)/Anchor Center").transform.position;
@@ -74,6 +75,22 @@ public class Commands
 			return null;
 		}
 		return found[0];
+	}
+
+	/// <summary>
+	/// Whether the hierarchy path ends with the path; a copy's "(Clone)" may be left out.
+	/// </summary>
+	private static bool Matches(Transform t, string path)
+	{
+		string[] parts = path.Split('/');
+		for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+		{
+			if (t == null || t.name != parts[i] && t.name != parts[i] + "(Clone)")
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	/// <summary>
@@ -103,7 +120,7 @@ public class Commands
 	{
 		for (int i = arg.IndexOf(' '); i > 0; i = arg.IndexOf(' ', i + 1))
 		{
-			UIInput input = Engine.AllObjects().Where(go => go.activeInHierarchy && Engine.PathEndsWith(go.transform, arg.Substring(0, i)))
+			UIInput input = Engine.AllObjects().Where(go => go.activeInHierarchy && Matches(go.transform, arg.Substring(0, i)))
 				.Select(go => go.GetComponent<UIInput>()).FirstOrDefault(c => c != null);
 			if (input != null)
 			{
@@ -114,7 +131,7 @@ public class Commands
 		Console.WriteLine("error: no text field in " + arg);
 	}
 
-	private static Vector3 CellPoint(int cell)
+	public static Vector3 CellPoint(int cell)
 	{
 		PuzzleGenerator generator = PuzzleGenerator.GetInstance();
 		return ScreenPoint(generator.transform.TransformPoint(generator.GetPuzzleLocalPos(cell)));
@@ -213,7 +230,8 @@ public class Commands
 	{
 		foreach (Transform child in t)
 		{
-			if (!child.gameObject.activeSelf)
+			UIPanel hidden = child.GetComponent<UIPanel>();
+			if (!child.gameObject.activeSelf || hidden != null && !hidden.enabled)
 			{
 				continue;
 			}

@@ -90,7 +90,10 @@ namespace UnityEngine
 			{
 				s_Loading = false;
 			}
-			foreach (GameObject go in RootObjects()) { ApplyActive(go, true); }
+			foreach (GameObject go in RootObjects())
+			{
+				if (go.m_ActiveSelf) { ApplyActive(go, true); }
+			}
 		}
 
 		/// <summary>Runs one frame of dt seconds.</summary>
@@ -196,15 +199,17 @@ namespace UnityEngine
 
 		private static bool IsRunning(Behaviour b) { return b.m_Enabled && !b.m_Destroyed && b.m_GameObject.activeInHierarchy; }
 
-		/// <summary>Applies a change of activeInHierarchy to an object and its descendants.</summary>
+		/// <summary>Applies a change of activeInHierarchy to an object and its descendants that are active themselves.</summary>
 		internal static void ApplyActive(GameObject go, bool active)
 		{
-			if (!go.m_ActiveSelf) { return; }
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				if (active) { Activate(c); } else { Deactivate(c, true); }
 			}
-			foreach (Transform child in go.transform.m_Children.ToArray()) { ApplyActive(child.gameObject, active); }
+			foreach (Transform child in go.transform.m_Children.ToArray())
+			{
+				if (child.gameObject.m_ActiveSelf) { ApplyActive(child.gameObject, active); }
+			}
 		}
 
 		/// <summary>Awake once, then OnEnable when enabled.</summary>
