@@ -90,7 +90,7 @@ public sealed class Server : IDisposable
 	private readonly WebApplication m_App;
 	public readonly string Url;
 
-	public Server(string interstitial = "DAY")
+	public Server(string interstitial = "DISABLE")
 	{
 		m_App = StandIn.StandInServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--interstitial", interstitial });
 		m_App.StartAsync().Wait();
