@@ -138,6 +138,8 @@ public class BattleManager : Singleton<BattleManager>
 		m_PlayerPopup.Reset();
 		m_RivalPopup.Reset();
 		m_AttackChara.Reset();
+		m_RivalAvatar.Reset();
+		m_BattleCharaManager.Reset();
 		m_Seq = 0;
 		m_RivalScore = 0;
 		m_Finished = false;

@@ -462,7 +462,7 @@ public class WebSocketManager : MonoBehaviour
 						MemberModel from = this.RoomStatus.member.Find (c => c.uid == replyData.b.from);
 
 						bool fromOther = false;
-						if (replyData.b.from == uid) {
+						if (replyData.b.from != uid) {
 							fromOther = true;
 						}
 						if (this.onMessageReceived != null) {
