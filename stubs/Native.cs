@@ -16,7 +16,8 @@ public static class Native
 	/// <summary>Packages reported installed; the start's --installed adds one.</summary>
 	public static readonly List<string> InstalledPackages = new List<string>();
 
-	private static bool s_GooglePlus;
+	/// <summary>Whether the player is signed in to Google+.</summary>
+	public static bool GooglePlus;
 
 	private static void Print(string line) { Console.WriteLine("Native: " + line); }
 
@@ -24,7 +25,7 @@ public static class Native
 	public static int GetMarketType() { return 0; }
 	public static bool IsConnectedNetwork() { return Connected; }
 	public static bool checkInstallPackage(string packageName) { return InstalledPackages.Contains(packageName); }
-	public static bool isConnectedGooglePlus() { return s_GooglePlus; }
+	public static bool isConnectedGooglePlus() { return GooglePlus; }
 
 	public static void OpenURL(string url) { Print("OpenURL " + url); }
 	public static void ProcessKillCommit() { Print("ProcessKillCommit"); }
@@ -38,19 +39,19 @@ public static class Native
 
 	public static void signInGooglePlus()
 	{
-		s_GooglePlus = true;
+		GooglePlus = true;
 		Print("signInGooglePlus");
 	}
 
 	public static void signOutGooglePlus()
 	{
-		s_GooglePlus = false;
+		GooglePlus = false;
 		Print("signOutGooglePlus");
 	}
 
 	public static void disconnectedGooglePlus()
 	{
-		s_GooglePlus = false;
+		GooglePlus = false;
 		Print("disconnectedGooglePlus");
 	}
 }

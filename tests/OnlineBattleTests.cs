@@ -8,7 +8,7 @@ using Xunit;
 /// </summary>
 public class OnlineBattleTests
 {
-	private static string Prefs(string name, int win, int lose)
+	internal static string Prefs(string name, int win, int lose)
 	{
 		string prefs = Game.NewPrefs();
 		File.WriteAllText(prefs, "{\"9999_SystemSaveData\":\"{\\\"UserName\\\":\\\"" + name + "\\\"}\",\"9999_CustomSaveField\":\"{\\\"multiWin\\\":" + win + ",\\\"multiLose\\\":" + lose + "}\"}");
@@ -24,7 +24,7 @@ public class OnlineBattleTests
 	/// <summary>
 	/// Matches the game with the peer and runs until the battle's timer runs.
 	/// </summary>
-	private static Peer StartBattle(Game game, Server server)
+	internal static Peer StartBattle(Game game, Server server)
 	{
 		PressMulti(game);
 		game.Until(() => WebSocketManager.I.RoomStatus != null);
