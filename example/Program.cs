@@ -11,6 +11,7 @@ public static class Program
 	{
 		Scene.Build(Options.Parse(args));
 		Commands commands = new Commands { Paced = true };
+		commands.Frames(1);
 		string line;
 		while (!commands.Quit && (line = Console.ReadLine()) != null)
 		{

@@ -22,7 +22,7 @@ public class GameUIManager : EX2D_GUIController
 		{
 		case "PauseButton":
 			
-			iButton.transform.localPosition = new Vector3( 0.9f, 0.9f, 1.0f );
+			iButton.transform.localScale = new Vector3( 0.9f, 0.9f, 1.0f );
 			
 			// タイム切れ間近なら処理を返す
 			if( TimeManager.GetInstance().m_Timer < 1e-5f )

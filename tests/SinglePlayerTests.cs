@@ -232,7 +232,9 @@ public class SinglePlayerTests
 			Assert.True(TimeManager.GetInstance().m_Timer < time);
 			Assert.DoesNotContain("Pause Menu", game.Show());
 
-			game.Run("key escape", "click Panel Button/HowTo", "wait 0.5");
+			game.Run("touch PauseButton");
+			Assert.Contains("panel Panel Pause Menu Portrait", game.Show());
+			game.Run("click Panel Front/Button Close", "key escape", "click Panel Button/HowTo", "wait 0.5");
 			Assert.Contains("panel Panel HowTo", game.Show());
 			game.Run("click Page/Button Close", "wait 0.5");
 			Assert.DoesNotContain("Panel HowTo", game.Show());
