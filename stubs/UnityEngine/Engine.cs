@@ -51,8 +51,7 @@ namespace UnityEngine
 		private static bool s_InEndOfFrame;
 		private static bool s_Loading;
 
-		/// <summary>Frames run so far.</summary>
-		public static int frameCount { get; private set; }
+		private static int frameCount;
 
 		/// <summary>Exceptions thrown by scripts, logged as the engine logs them.</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
@@ -163,7 +162,7 @@ namespace UnityEngine
 			foreach (Behaviour b in s_Behaviours.ToArray()) { Call(b, "OnApplicationQuit", null, false); }
 		}
 
-		public static IEnumerable<GameObject> RootObjects()
+		private static IEnumerable<GameObject> RootObjects()
 		{
 			foreach (Transform t in s_Roots.ToArray()) { yield return t.gameObject; }
 		}
@@ -182,7 +181,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>True when the object's hierarchy path ends with the "A/B" path.</summary>
-		public static bool PathEndsWith(Transform t, string path)
+		internal static bool PathEndsWith(Transform t, string path)
 		{
 			string[] parts = path.Split('/');
 			for (int i = parts.Length - 1; i >= 0; i--)

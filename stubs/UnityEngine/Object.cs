@@ -251,9 +251,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return m_Children.Count; } }
-		public Transform GetChild(int index) { return m_Children[index]; }
-
 		/// <summary>Finds a descendant by an "A/B" path of direct children, inactive ones included.</summary>
 		public Transform Find(string name)
 		{
