@@ -9,15 +9,20 @@ using Xunit;
 public class SinglePlayerTests
 {
 	/// <summary>
-	/// A single-player game whose timer has just started, with the board settled.
+	/// A single-player game whose timer has just started, with the board settled; unless asked for, no white
+	/// panel appears, so that painted cells keep their kind.
 	/// </summary>
-	private static Game StartSingle(string prefs = null)
+	private static Game StartSingle(string prefs = null, bool whitePanels = false)
 	{
 		Game game = new Game(prefs, "--offline");
 		game.Launch();
 		game.Run("click Button Start", "wait 1.5", "click Single");
 		game.Until(() => !TimeManager.GetInstance().IsPause);
 		game.Until(Settled);
+		if (!whitePanels)
+		{
+			TimeManager.GetInstance().OnTimeEvent = null;
+		}
 		return game;
 	}
 
@@ -140,7 +145,7 @@ public class SinglePlayerTests
 	[Fact]
 	public void WhitePanels_AppearInTimeAndAChainHeadedByOneLeavesAnEggThatClearsItsColour()
 	{
-		using (Game game = StartSingle())
+		using (Game game = StartSingle(null, true))
 		{
 			game.Run("wait 5.5");
 			Assert.Contains(PuzzleGenerator.GetInstance().m_PuzzleList, i => i.m_Kind == PuzzleKind.PANEL_06);
