@@ -58,12 +58,12 @@ public class Commands
 
 	/// <summary>
 	/// The one active object with a behaviour or a collider whose hierarchy path ends with the path (a copy's
-	/// "(Clone)" may be left out); among several, the one on the screen.
+	/// "(Clone)" may be left out), not under a disabled UIPanel, as `show` shows; among several, the one on the screen.
 	/// </summary>
 	public static GameObject Find(string path)
 	{
 		List<GameObject> found = Engine.AllObjects().Where(go => go.activeInHierarchy && (go.GetComponent<Behaviour>() != null || go.GetComponent<Collider>() != null)
-			&& Matches(go.transform, path)).ToList();
+			&& Matches(go.transform, path) && !Hidden(go.transform)).ToList();
 		if (found.Count > 1)
 		{
 			Vector3 centre = GameObject.Find("UI Root (2D)/Anchor Center").transform.position;
@@ -75,6 +75,22 @@ public class Commands
 			return null;
 		}
 		return found[0];
+	}
+
+	/// <summary>
+	/// Whether the object or one of its parents is a disabled UIPanel, whose widgets are not drawn.
+	/// </summary>
+	private static bool Hidden(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			UIPanel panel = t.GetComponent<UIPanel>();
+			if (panel != null && !panel.enabled)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>
@@ -186,7 +202,7 @@ public class Commands
 			Console.WriteLine("error: no web view");
 			return;
 		}
-		view.CallFromJS(text);
+		view.PageMessage(text);
 		Frames(1);
 	}
 

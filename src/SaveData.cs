@@ -1,5 +1,4 @@
 using System;
-using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
@@ -36,11 +35,11 @@ public static class SaveData
 	public static T Read<T>(string key) where T : new()
 	{
 		string json = PlayerPrefs.GetString(Property.SaveVersion() + key, string.Empty);
-		return json.Length == 0 ? new T() : JsonSerializer.Deserialize<T>(json, new JsonSerializerOptions { IncludeFields = true });
+		return json.Length == 0 ? new T() : JSONSerializer.Deserialize<T>(json);
 	}
 
 	public static void Write<T>(string key, T value)
 	{
-		PlayerPrefs.SetString(Property.SaveVersion() + key, JsonSerializer.Serialize(value, new JsonSerializerOptions { IncludeFields = true }));
+		PlayerPrefs.SetString(Property.SaveVersion() + key, JSONSerializer.Serialize(value));
 	}
 }

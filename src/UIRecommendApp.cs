@@ -13,6 +13,7 @@ public class UIRecommendApp : UIController
 	{
 		string window = App.GameControl.LandscapeMode ? "landscape" : "portrait";
 		m_WebView = App.CreateWebView(Property.ApiUrl + "ads/recommend?app=" + Property.BundleIdentifier + "&window=" + window + "&market=" + GameControllerBase.MarketName(), OnEvent, true);
+		m_WebView.SetMargins(0, 0, 0, (int)(Screen.width * (App.GameControl.LandscapeMode ? 0.1f : 0.2f)));
 		base.Open();
 	}
 

@@ -13,6 +13,15 @@ public class UISNS : UIController
 	}
 
 	/// <summary>
+	/// The Line button appears only when that package is reported installed, as on the title.
+	/// </summary>
+	public override void Open()
+	{
+		base.Open();
+		NGUITools.SetActive(transform.FindChild("Line").gameObject, Native.checkInstallPackage("jp.naver.line.android"));
+	}
+
+	/// <summary>
 	/// Has the game controller write the text of that service, in its result form in result mode.
 	/// </summary>
 	private void CreateMessage(string service)
@@ -30,6 +39,24 @@ public class UISNS : UIController
 	{
 		CreateMessage("LineMessage");
 		App.UI.PostLine(App.GameControl.LineMessage);
+	}
+
+	/// <summary>
+	/// The title's Line button: the title text, whatever was opened before.
+	/// </summary>
+	private void OnPushTitleLine()
+	{
+		m_ResultMode = false;
+		OnPushLine();
+	}
+
+	/// <summary>
+	/// The online result's Line button: the result text, whatever was opened before.
+	/// </summary>
+	private void OnPushResultLine()
+	{
+		m_ResultMode = true;
+		OnPushLine();
 	}
 
 	private void OnPushFacebook()

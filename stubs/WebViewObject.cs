@@ -17,7 +17,7 @@ public class WebViewObject : MonoBehaviour
 	public void SetVisibility(bool visibility) { Visible = visibility; }
 
 	/// <summary>What the page sends to the game.</summary>
-	public void CallFromJS(string message)
+	public void PageMessage(string message)
 	{
 		if (m_Callback != null) { m_Callback(message); }
 	}

@@ -9,7 +9,7 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType { easeInQuad, easeOutQuad, easeInOutQuad, easeInSine, linear, easeOutBounce, easeOutBack, easeOutElastic, easeOutExpo }
 
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	private enum Kind { Move, Scale, Value, Punch, Shake }
 

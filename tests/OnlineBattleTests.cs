@@ -105,6 +105,10 @@ public class OnlineBattleTests
 			game.Until(() => game.Show().Contains("[Button Multi]"));
 			game.Run("click Button Multi");
 			game.Until(() => game.State == "MATCHING");
+			using (Peer third = new Peer(server.Url, "Carol"))
+			{
+				game.Until(() => third.Bodies(10).Count > 0);
+			}
 		}
 	}
 

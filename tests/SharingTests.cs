@@ -36,7 +36,7 @@ public class SharingTests
 			game.Launch();
 			Assert.DoesNotContain("[Line]", game.Show());
 			game.Run("click Panel Title Portrait/SNS");
-			Assert.DoesNotContain("line://", PostAll(game));
+			Assert.DoesNotContain("[Line]", game.Show());
 		}
 	}
 
@@ -55,6 +55,8 @@ public class SharingTests
 			string posts = PostAll(game);
 			Assert.Contains(Uri.EscapeDataString("I played Panel Cats! My score: 1200. Can you beat it? " + LINK), posts);
 			Assert.Contains("Facebook: Panel Cats | " + LINK + " | I played Panel Cats! My score: 1200. Can you beat it? ", posts);
+			game.Run("click Panel SNS/Button Close", "click Panel ResultClear/Button Title", "wait 1.5");
+			Assert.Contains("line://msg/text/" + Uri.EscapeDataString("Chain the cats in Panel Cats! " + LINK), game.Run("click Panel Title Portrait/Line"));
 		}
 	}
 
@@ -62,13 +64,14 @@ public class SharingTests
 	public void FromAnOnlineResult_ThePostsCarryTheWinsAndTheirHonor()
 	{
 		using (Server server = new Server())
-		using (Game game = new Game(OnlineBattleTests.Prefs("Alice", 2, 0), "--server", server.Url))
+		using (Game game = new Game(OnlineBattleTests.Prefs("Alice", 2, 0), "--server", server.Url, "--installed", LINE))
 		using (Peer peer = OnlineBattleTests.StartBattle(game, server))
 		{
 			TimeManager.GetInstance().m_Timer = 0.5f;
 			game.Until(() => peer.Messages(3).Count == 1);
 			peer.SendGameMessage(3, -1, new int[0], new int[0], new int[0]);
 			game.Until(() => game.Show().Contains("[Button SNS]"));
+			Assert.Contains(Uri.EscapeDataString("Online battle! 3 wins, title: Street Cat. Challenge me! " + LINK), game.Run("click Panel Rank/Button Line"));
 			game.Run("click Panel Background/Button SNS");
 			Assert.Contains("Facebook: Panel Cats | " + LINK + " | Online battle! 3 wins, title: Street Cat. Challenge me! ", PostAll(game));
 		}
@@ -92,10 +95,10 @@ public class SharingTests
 	public void Achievements_AreListedOnlineAndRefusedOffline()
 	{
 		using (Server server = new Server())
-		using (Game game = new Game(null, "--server", server.Url))
+		using (Game game = new Game(OnlineBattleTests.Prefs("Alice", 1, 0), "--server", server.Url))
 		{
 			game.Launch();
-			GooglePlayGameService.GetInstance().UnlockAchievement("ACHIEVEMENT_ID_1", 100f);
+			game.Run("click Button Start", "wait 1.5", "click Button OK", "click Back", "wait 1.5");
 			game.Run("click Panel Title Portrait/Achievement", "wait 2.1");
 			Assert.Contains("Achievements: ACHIEVEMENT_ID_1", game.Output);
 		}

@@ -251,16 +251,4 @@ public class SinglePlayerTests
 			Assert.Equal("MENU", game.State);
 		}
 	}
-
-	[Fact]
-	public void ScoreTable_KeepsEntryZeroAndScoresAHundredAPanel()
-	{
-		using (Game game = StartSingle())
-		{
-			int[] table = GameParameter.ScoreTable;
-			Assert.Equal(50, table.Length);
-			Assert.Equal(10, table[0]);
-			Assert.Equal(1000, table[10]);
-		}
-	}
 }

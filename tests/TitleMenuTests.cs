@@ -41,8 +41,8 @@ public class TitleMenuTests
 	public void LaunchAgainTheSameDay_GoesToTheMenuUnlessAlways()
 	{
 		string prefs = Game.NewPrefs();
-		string[] expected = { "FORTUNETELLING", "MENU", "MENU" };
-		string[] status = { "DAY", "DAY", "DISABLE" };
+		string[] expected = { "FORTUNETELLING", "MENU", "FORTUNETELLING" };
+		string[] status = { "DAY", "DAY", "ALWAYS" };
 		for (int i = 0; i < 3; i++)
 		{
 			using (Server server = new Server(status[i]))

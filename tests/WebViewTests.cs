@@ -22,7 +22,7 @@ public class WebViewTests
 			game.Launch();
 			game.Run("click Panel Title Portrait/RecommendApplication");
 			string screen = game.Show();
-			Assert.Contains("webview " + server.Url + "/ads/recommend?app=jp.brarovik.ennawabari&window=portrait&market=google_play", screen);
+			Assert.Contains("webview " + server.Url + "/ads/recommend?app=jp.brarovik.ennawabari&window=portrait&market=google_play margins 0,0,0,96", screen);
 			Assert.DoesNotContain("ads/create", screen);
 			game.Run("click Panel RecommendApp/Button Close");
 			screen = game.Show();
@@ -67,7 +67,7 @@ public class WebViewTests
 			game.Launch();
 			Pause(game);
 			game.Until(() => game.Show().Contains("Text: App 1"));
-			Assert.Contains("AdSprite]: texture 64x64", game.Show());
+			Assert.Contains("AdSprite]: texture 1x1", game.Show());
 			game.Run("click PauseAds/Next");
 			game.Until(() => game.Show().Contains("Text: App 2"));
 			game.Run("click PauseAds/Prev", "click PauseAds/Prev");
@@ -82,7 +82,7 @@ public class WebViewTests
 			Pause(game);
 			game.Run("wait 1");
 			Assert.DoesNotContain("AdSprite", game.Show());
-			Assert.False(Commands.Find("PauseAds").GetComponent<UIPanel>().enabled);
+			Assert.Contains("error: no active Prev", game.Run("click Prev"));
 		}
 	}
 }

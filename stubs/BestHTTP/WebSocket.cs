@@ -8,11 +8,6 @@ using System.Threading.Tasks;
 
 namespace BestHTTP.WebSocket
 {
-	public delegate void OnWebSocketOpenDelegate(WebSocket webSocket);
-	public delegate void OnWebSocketMessageDelegate(WebSocket webSocket, string message);
-	public delegate void OnWebSocketClosedDelegate(WebSocket webSocket, ushort code, string message);
-	public delegate void OnWebSocketErrorDelegate(WebSocket webSocket, Exception ex);
-
 	public class WebSocket
 	{
 		private readonly Uri m_Uri;
@@ -20,10 +15,10 @@ namespace BestHTTP.WebSocket
 		private readonly object m_SendLock = new object();
 		private volatile bool m_Closed;
 
-		public OnWebSocketOpenDelegate OnOpen;
-		public OnWebSocketMessageDelegate OnMessage;
-		public OnWebSocketClosedDelegate OnClosed;
-		public OnWebSocketErrorDelegate OnError;
+		public Action<WebSocket> OnOpen;
+		public Action<WebSocket, string> OnMessage;
+		public Action<WebSocket, ushort, string> OnClosed;
+		public Action<WebSocket, Exception> OnError;
 
 		public WebSocket(Uri uri) { m_Uri = uri; }
 

@@ -61,8 +61,6 @@ namespace UnityEngine
 		internal readonly List<Component> m_Components = new List<Component>();
 		private readonly Transform m_Transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			m_Name = name;

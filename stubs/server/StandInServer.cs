@@ -1,15 +1,12 @@
 // Stand-in for the game's ad API, matching server, PvP game server and ranking service, bound to 127.0.0.1.
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.WebSockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -24,11 +21,12 @@ namespace StandIn
 	/// <summary>Stand-in HTTP and WebSocket server; all state lives in the app built by <see cref="Create"/>.</summary>
 	public static class StandInServer
 	{
-		/// <summary>Blank (transparent) 64x64 PNG served as every ad icon.</summary>
-		static readonly byte[] IconPng = BuildPng(64, 64);
-
-		/// <summary>Keeps non-ASCII names readable in the JSON output.</summary>
-		static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+		/// <summary>Blank (transparent) 1x1 PNG served as every ad icon.</summary>
+		static readonly byte[] IconPng =
+		{
+			137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 1, 0, 0, 0, 1, 8, 6, 0, 0, 0, 31, 21, 196, 137,
+			0, 0, 0, 11, 73, 68, 65, 84, 120, 218, 99, 96, 0, 2, 0, 0, 5, 0, 1, 233, 250, 220, 216, 0, 0, 0, 0, 73, 69, 78, 68, 174, 66, 96, 130
+		};
 
 		/// <summary>Builds the app: reads --interstitial (ALWAYS|DAY|DISABLE, default DAY) and maps every route.</summary>
 		public static WebApplication Create(string[] args)
@@ -91,7 +89,7 @@ namespace StandIn
 		}
 
 		/// <summary>Writes a JSON node as an application/json response.</summary>
-		static IResult Json(JsonNode node) => Results.Content(node.ToJsonString(JsonOptions), "application/json");
+		static IResult Json(JsonNode node) => Results.Content(node.ToJsonString(), "application/json");
 
 		/// <summary>Receives whole text messages (reassembling frames) until the socket closes, then leaves the room.</summary>
 		static async Task RunSocket(Member me, List<Room> rooms, CancellationToken token)
@@ -159,12 +157,13 @@ namespace StandIn
 						break;
 					case 2:
 						Leave(me, rooms, outbox);
-						room = rooms.Find(r => r.Members.Count == 1);
+						room = rooms.Find(r => r.Joins == 1);
 						if (room == null)
 						{
 							rooms.Add(room = new Room { Id = Guid.NewGuid().ToString("N") });
 						}
 						room.Members.Add(me);
+						room.Joins++;
 						me.Room = room;
 						outbox.Add((me, 2, room.Info()));
 						Push(room, me, 4, room.Info(), outbox);
@@ -227,7 +226,7 @@ namespace StandIn
 			foreach ((Member to, int cmd, JsonNode body) in outbox)
 			{
 				JsonObject msg = new JsonObject { ["h"] = new JsonObject { ["cmd"] = cmd, ["code"] = "1" }, ["b"] = body };
-				byte[] bytes = Encoding.UTF8.GetBytes(msg.ToJsonString(JsonOptions));
+				byte[] bytes = Encoding.UTF8.GetBytes(msg.ToJsonString());
 				await Guarded(to, () => to.Socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None));
 			}
 		}
@@ -258,54 +257,6 @@ namespace StandIn
 		/// <summary>Reads a JSON number or numeric string as an int (0 otherwise).</summary>
 		static int Int(JsonNode node) => node is JsonValue v && (v.TryGetValue(out int i) || (v.TryGetValue(out string s) && int.TryParse(s, out i))) ? i : 0;
 
-		/// <summary>Builds a valid 8-bit RGBA PNG whose pixels are all zero.</summary>
-		static byte[] BuildPng(int width, int height)
-		{
-			byte[] ihdr = new byte[13];
-			BinaryPrimitives.WriteInt32BigEndian(ihdr, width);
-			BinaryPrimitives.WriteInt32BigEndian(ihdr.AsSpan(4), height);
-			ihdr[8] = 8;
-			ihdr[9] = 6;
-			MemoryStream idat = new MemoryStream();
-			using (ZLibStream z = new ZLibStream(idat, CompressionLevel.Optimal, true))
-			{
-				z.Write(new byte[height * (1 + width * 4)]);
-			}
-			MemoryStream png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-			WriteChunk(png, "IHDR", ihdr);
-			WriteChunk(png, "IDAT", idat.ToArray());
-			WriteChunk(png, "IEND", Array.Empty<byte>());
-			return png.ToArray();
-		}
-
-		/// <summary>Writes one PNG chunk: length, type, data, CRC32 of type and data.</summary>
-		static void WriteChunk(Stream s, string type, byte[] data)
-		{
-			byte[] head = new byte[8];
-			byte[] crc = new byte[4];
-			BinaryPrimitives.WriteInt32BigEndian(head, data.Length);
-			Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
-			BinaryPrimitives.WriteUInt32BigEndian(crc, ~Crc32(data, Crc32(head.AsSpan(4), ~0u)));
-			s.Write(head);
-			s.Write(data);
-			s.Write(crc);
-		}
-
-		/// <summary>Bitwise CRC32 (polynomial 0xEDB88320) continuing from the given register.</summary>
-		static uint Crc32(ReadOnlySpan<byte> data, uint crc)
-		{
-			foreach (byte b in data)
-			{
-				crc ^= b;
-				for (int k = 0; k < 8; k++)
-				{
-					crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
-				}
-			}
-			return crc;
-		}
-
 		/// <summary>Messages to send once the rooms lock is released: target, cmd, body.</summary>
 		sealed class Outbox : List<(Member, int, JsonNode)>
 		{
@@ -321,10 +272,11 @@ namespace StandIn
 			public Room Room;
 		}
 
-		/// <summary>A PvP room of at most two members, with the last game status and seq.</summary>
+		/// <summary>A PvP room of at most two members, with the last game status and seq; a room joined twice is never offered again.</summary>
 		sealed class Room
 		{
 			public string Id;
+			public int Joins;
 			public readonly List<Member> Members = new List<Member>();
 			public JsonNode Status;
 			public JsonNode Seq = 0;
