@@ -40,10 +40,10 @@ public class iTween : MonoBehaviour
 		return table;
 	}
 
-	/// <summary>Moves to "position", to "x"/"y"/"z", or along "path"; "islocal" picks the local position.</summary>
+	/// <summary>Moves to "position", to "x"/"y", or along "path"; "islocal" picks the local position.</summary>
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Move); }
 
-	/// <summary>Scales the local scale to "scale" or to "x"/"y"/"z".</summary>
+	/// <summary>Scales the local scale to "scale" or to "x"/"y".</summary>
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, Kind.Scale); }
 
 	/// <summary>Runs a float or a Color from "from" to "to", reporting it through "onupdate".</summary>
@@ -145,7 +145,6 @@ public class iTween : MonoBehaviour
 		if (m_Args.Contains(key)) { m_To = (Vector3)m_Args[key]; }
 		if (m_Args.Contains("x")) { m_To.x = Convert.ToSingle(m_Args["x"]); }
 		if (m_Args.Contains("y")) { m_To.y = Convert.ToSingle(m_Args["y"]); }
-		if (m_Args.Contains("z")) { m_To.z = Convert.ToSingle(m_Args["z"]); }
 	}
 
 	/// <summary>Sets the tweened property for the linear progress p; at an end (exact) it sets the exact end value.</summary>

@@ -87,7 +87,7 @@ public class UIGrid : MonoBehaviour
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once, PingPong }
 
 	public Style style;
 	public float duration = 1f;
@@ -103,10 +103,6 @@ public abstract class UITweener : MonoBehaviour
 		{
 			factor = 1f;
 			enabled = false;
-		}
-		else if (style == Style.Loop)
-		{
-			factor -= Mathf.Floor(factor);
 		}
 		else if (style == Style.PingPong)
 		{
