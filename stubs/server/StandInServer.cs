@@ -38,6 +38,7 @@ namespace StandIn
 			WebApplication app = builder.Build();
 			Dictionary<string, long> ranking = new Dictionary<string, long>();
 			List<Room> rooms = new List<Room>();
+			SemaphoreSlim order = new SemaphoreSlim(1, 1);
 			app.UseWebSockets();
 			app.MapGet("/ads/intchk", () => Json(new JsonObject { ["status"] = interstitial }));
 			app.MapGet("/ads/recommendations", (HttpContext ctx) =>
@@ -77,7 +78,7 @@ namespace StandIn
 				}
 				using CancellationTokenSource cts = CancellationTokenSource.CreateLinkedTokenSource(ctx.RequestAborted, app.Lifetime.ApplicationStopping);
 				using WebSocket ws = await ctx.WebSockets.AcceptWebSocketAsync();
-				await RunSocket(new Member { Socket = ws }, rooms, cts.Token);
+				await RunSocket(new Member { Socket = ws }, rooms, order, cts.Token);
 			});
 			return app;
 		}
@@ -91,8 +92,9 @@ namespace StandIn
 		/// <summary>Writes a JSON node as an application/json response.</summary>
 		static IResult Json(JsonNode node) => Results.Content(node.ToJsonString(), "application/json");
 
-		/// <summary>Receives whole text messages (reassembling frames) until the socket closes, then leaves the room.</summary>
-		static async Task RunSocket(Member me, List<Room> rooms, CancellationToken token)
+		/// <summary>Receives whole text messages (reassembling frames) until the socket closes, then leaves the room;
+		/// each step holds <paramref name="order"/> until its outbox is sent, so every member gets messages in the order queued.</summary>
+		static async Task RunSocket(Member me, List<Room> rooms, SemaphoreSlim order, CancellationToken token)
 		{
 			byte[] buffer = new byte[8192];
 			MemoryStream message = new MemoryStream();
@@ -111,7 +113,15 @@ namespace StandIn
 					{
 						string text = Encoding.UTF8.GetString(message.GetBuffer(), 0, (int)message.Length);
 						message.SetLength(0);
-						await Handle(me, text, rooms);
+						await order.WaitAsync();
+						try
+						{
+							await Handle(me, text, rooms);
+						}
+						finally
+						{
+							order.Release();
+						}
 					}
 				}
 			}
@@ -121,15 +131,17 @@ namespace StandIn
 			finally
 			{
 				Outbox outbox = new Outbox();
+				await order.WaitAsync();
 				lock (rooms)
 				{
 					Leave(me, rooms, outbox);
 				}
 				await SendAll(outbox);
+				order.Release();
 			}
 		}
 
-		/// <summary>Handles one client message {"h":{..,"uid","cmd"},"b":{..}}; sends happen after the rooms lock is released.</summary>
+		/// <summary>Handles one client message {"h":{..,"uid","cmd"},"b":{..}}; sends happen after the rooms lock is released, under the caller's order lock.</summary>
 		static async Task Handle(Member me, string text, List<Room> rooms)
 		{
 			JsonObject msg;
