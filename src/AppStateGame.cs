@@ -52,7 +52,7 @@ public class AppStateGame : State<ApplicationManager>
         if (!GameController.GetInstance().m_IsMultiPlayer)
         {
             // ESCキー押下
-            if (Input.GetKeyUp(KeyCode.Escape))
+            if (Input.GetKeyUp(KeyCode.Escape) && m_GameUIManager != null)
             {
                 // ポーズ
                 m_GameUIManager.Pause();

@@ -31,10 +31,12 @@ public class AvatarPopup : MonoBehaviour {
 
 
 	/// <summary>
-	/// Play shows nothing until Reset has filled the stack.
+	/// Play shows nothing until Reset has filled the stack. Running popups are stopped, so that none
+	/// returns its sprite to the new stack a second time.
 	/// </summary>
 	public void Reset()
 	{
+		StopAllCoroutines();
 		m_MsgSpriteStack = new List<exSpriteFont>(m_MsgSpriteList);
 	}
 	public void Play(string message)

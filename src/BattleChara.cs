@@ -58,8 +58,9 @@ public class BattleChara : MonoBehaviour {
 		m_ThrowFlag = false;
 
 		animation.Stop();
-		// With no argument this stops every iTween in the scene, not only this character's.
-		iTween.Stop();
+		// Only this character's own tweens are stopped.
+		iTween.Stop(gameObject);
+		iTween.Stop(m_Sprite.gameObject);
 	}
 
 	public void SetAvatarKind(int avatarIndex)

@@ -166,11 +166,11 @@ public class BattleCharaManager : MonoBehaviour {
 		_chara.SetAvatarKind(m_RivalAvatarKind);
 		_chara.transform.localPosition = Vector3.zero;
 		_chara.SetStateMove();
-		_chara.OnOutofStage += (_c)=>{
+		_chara.OnOutofStage = (_c)=>{
 			m_CharaList.Remove(_c);
 			PoolCharaInstance(_c);
 		};
-		_chara.OnThrowPosition += (_c)=>{
+		_chara.OnThrowPosition = (_c)=>{
 			// Reaching the throw line switches the manager to ExecThrow on the next frame.
 			Exec = ExecThrow;
 		};
@@ -191,7 +191,7 @@ public class BattleCharaManager : MonoBehaviour {
 		for(int i=0 ; i<count ;i++)
 		{	
 			BattleChara _c = m_CharaList[(count-1)-i];
-			_c.transform.localPosition = new Vector3(_c.transform.localPosition.x,_c.transform.localPosition.y,baseZ);
+			_c.transform.localPosition = new Vector3(_c.transform.localPosition.x,_c.transform.localPosition.y,baseZ - i);
 		}
 	}
 	private BattleChara InstantiateChara()

@@ -76,14 +76,15 @@ public class GameUILayout : Singleton<GameUILayout>
 			Vector3	scale = Vector3.one;
 			float	tWHRate;
 		
-			// The ratio is clamped between 1 and GeneratorScaleRateMax. With a 1.2 ratio against
-			// the stored screen and a 1.05 maximum, it becomes 1.05.
+			// The ratio is clamped between 1 and GeneratorScaleRateMax and scales the puzzle
+			// generator. With a 1.2 ratio against the stored screen and a 1.05 maximum, it becomes 1.05.
 			tWHRate = (float)Screen.width / (float)Screen.height;
 			tWHRate = tWHRate / ( tSpriteSize.x / tSpriteSize.y );
 			if( tWHRate <1.0f )
 				tWHRate = 1;
 			if( tWHRate > GameParameter.GeneratorScaleRateMax )
 				tWHRate = GameParameter.GeneratorScaleRateMax;
+			m_PuzzleGenerator.localScale = scale * tWHRate;
 		}
 
 		switch(mode)

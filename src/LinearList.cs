@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Add replaces the head instead of linking a cell, so enumeration yields at most the last added
-/// value.
+/// Add links a cell after the last one, so enumeration yields the values in the order added.
 /// </summary>
 public class LinearList<T> : IEnumerable
 {
@@ -42,8 +41,7 @@ public class LinearList<T> : IEnumerable
 		}
 		
 		public object Current { 
-			// Returns the private Cell, not the stored T value.
-			get { return( current ); }
+			get { return( current.state ); }
 		}
 		
 		public bool MoveNext(){
@@ -85,7 +83,16 @@ public class LinearList<T> : IEnumerable
 	
 	public void Add( T value )
 	{
-		head = new Cell( value, null, null, null );
+		Cell cell = new Cell( value, null, null, null );
+		if( head == null ){
+			head = cell;
+			return;
+		}
+		Cell last = head;
+		while( last.next != null ){
+			last = last.next;
+		}
+		last.next = cell;
 	}
 
 	#endregion

@@ -1020,9 +1020,11 @@ public class PuzzleItem : MonoBehaviour
             m_ObstacleTime += Time.deltaTime;
             if (m_ObstacleTime > 5.0f)
             {
+                m_ObstacleTime = 0;
                 PlayShake(0.5f, () => {
                     m_Kind = m_ObstaclePrevKind;
                     ChangeSprite(PanelParts.DEFAULT_HEAD, 0);
+                    m_TargetCursor.gameObject.SetActive(false);
                 });
             }
         }
@@ -1142,8 +1144,9 @@ public class PuzzleItem : MonoBehaviour
     /// </summary>
     public void SetStateDeath()
     {
-        // Only the first death request counts, even when several blasts schedule it.
-        if (IsState(PuzzleState.DEATH)) { return; }
+        // Only the first death request counts, even when several blasts schedule it. A released
+        // piece is left to BootDestroy, which recycles it.
+        if (IsState(PuzzleState.DEATH) || IsState(PuzzleState.RELEASE)) { return; }
         m_State = PuzzleState.DEATH;
         m_MoveTime = 0.0f;
         SetIndexSpritePos();
@@ -1169,7 +1172,7 @@ public class PuzzleItem : MonoBehaviour
             return;
         }
 
-        transform.localScale = Vector3.Lerp(Vector3.one, Vector3.zero, m_MoveTime);
+        transform.localScale = Vector3.Lerp(new Vector3(360.0f, 360.0f, 1.0f), Vector3.zero, m_MoveTime);
     }
     #endregion STATE
     /// <summary>

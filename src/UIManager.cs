@@ -292,8 +292,8 @@ public class UIManager : MonoBehaviour {
 			return false;
 		}
 
-		// Only an alpha of exactly 255 counts as faded out.
-		return uiFaded.alpha == 255.0f;
+		// Only a full alpha of 1 counts as faded out.
+		return uiFaded.alpha == 1.0f;
 	}
 
 	public void FadeOut(Action callback = null, float speed = 1.0f)
@@ -540,7 +540,7 @@ public class UIManager : MonoBehaviour {
 	/// <summary>
 	/// Sets InterstitialStateComp on every path, offline, on error or on success, so the wait loop
 	/// in Start always ends. Any status other than "ALWAYS" or "DAY" maps to DISABLE; on error the
-	/// state keeps its previous value.
+	/// state keeps its previous value, as it does for a reply without a status.
 	/// </summary>
 	public IEnumerator getInterstitial(string url) {
 		//　オフラインならコンプリートにする
@@ -554,7 +554,7 @@ public class UIManager : MonoBehaviour {
 		
 		m_SendResponse = new JSONObject(www.text);
 		//　エラーが無くてAPIの中身があるならデータを取得。
-		if(www.error == null && m_SendResponse != null){
+		if(www.error == null && m_SendResponse != null && m_SendResponse.GetField("status") != null){
 			InterstitialStateName = m_SendResponse.GetField("status").str;
 			if(InterstitialStateName == "ALWAYS"){InterstitialState = INTERSTITIAL_STATE.ALWAYS;
 			}else if(InterstitialStateName == "DAY"){InterstitialState = INTERSTITIAL_STATE.DAY;

@@ -88,7 +88,7 @@ public class UIMatching : UIController
         if (GUI.Button(new Rect(200f, 100f, 100f, 100f), "Tips" + CustomSaveData.save_field.tipsIndex.ToString())) {
         }
         if (GUI.Button(new Rect(300f, 100f, 100f, 100f), "+")) {
-            CustomSaveData.save_field.tipsIndex = CustomSaveData.save_field.tipsIndex == 8 ? 8 : CustomSaveData.save_field.tipsIndex + 1;
+            CustomSaveData.save_field.tipsIndex = CustomSaveData.save_field.tipsIndex == 9 ? 9 : CustomSaveData.save_field.tipsIndex + 1;
             var tipsInd = CustomSaveData.save_field.tipsIndex;
             StartCoroutine(this.showTipsForDebug(tipsInd));
         }

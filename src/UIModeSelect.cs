@@ -44,9 +44,17 @@ public class UIModeSelect : UIController
         {
         	m_WinCountUnit.text = "Win";
         }
+        else
+        {
+        	m_WinCountUnit.text = "Wins";
+        }
         if (CustomSaveData.save_field.multiLose == 1)
         {
         	m_LoseCountUnit.text = "Loss";
+        }
+        else
+        {
+        	m_LoseCountUnit.text = "Losses";
         }
 
         if (string.IsNullOrEmpty(SaveData.SystemSaveData.UserName))

@@ -59,7 +59,7 @@ public class UIPauseAds:MonoBehaviour
 
 			IDictionary jsonData = (IDictionary)MiniJSON.Json.Deserialize(www.text);
 
-			if(jsonData["ads"] != null)
+			if(jsonData != null && jsonData["ads"] != null)
 			{
 				// リクエストできたら表示
 				m_Panel.enabled = true;
@@ -96,6 +96,7 @@ public class UIPauseAds:MonoBehaviour
 			// the response had shown it.
 			m_Panel.enabled = false;
 		}
+		www.Dispose();
 	}
 
 	// 画像リクエスト
@@ -112,6 +113,7 @@ public class UIPauseAds:MonoBehaviour
 			// 画像がない場合は、8x8のダミーが入るので、入ってきた時はなにもしない
 			if(tex.width == 8 && tex.height == 8)
 			{
+				www.Dispose();
 				yield break;
 			}
 			

@@ -215,6 +215,7 @@ public class WebSocketManager : MonoBehaviour
 		this.onRoomStatusChanged = null;
 		this.onMessageReceived = null;
 		this.onChangedGameStatus = null;
+		this.onRepliedGameStatus = null;
 		this.onDisconnected = null;
 		this.onDetectOldApplication = null;
 		this.onRoomOtherMemberDisconnected = null;
@@ -343,11 +344,13 @@ public class WebSocketManager : MonoBehaviour
 		if (m_WebSocket == null) {
 			return;
 		}
-		// Each send runs on its own thread, and IsOpen is checked there at send time.
+		// Each send runs on its own thread with the socket taken here, which a later Finalize does
+		// not clear, and IsOpen is checked there at send time.
+		WebSocket webSocket = m_WebSocket;
 		Thread thread = new Thread(() => {
-			if (m_WebSocket.IsOpen)
+			if (webSocket.IsOpen)
 			{
-				m_WebSocket.Send(message);
+				webSocket.Send(message);
 			}
 		});
 		thread.Start ();
@@ -384,7 +387,7 @@ public class WebSocketManager : MonoBehaviour
 		#region タイムアウト
 		if(m_WebSocket == null) return;
 
-		if((this.m_Timer - Time.time) > IDLE_TIMEOUT && this.onUpdateTimeout != null)
+		if((Time.time - this.m_Timer) > IDLE_TIMEOUT && this.onUpdateTimeout != null)
 		{
 			this.onUpdateTimeout();
 		}
@@ -438,6 +441,7 @@ public class WebSocketManager : MonoBehaviour
 				} else if (rModel.h.cmd == 4) {
 					ReplyRoomModel rRoomModel = JSONSerializer.Deserialize<ReplyRoomModel> (message);
 					if (RoomStatus.member == null) {
+						messages.RemoveAt (0);
 						return;
 					}
 					if (rRoomModel != null) {

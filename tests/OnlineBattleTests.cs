@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -105,6 +106,7 @@ public class OnlineBattleTests
 			game.Until(() => game.Show().Contains("[Button Multi]"));
 			game.Run("click Button Multi");
 			game.Until(() => game.State == "MATCHING");
+			Assert.Single(((System.Delegate)typeof(WebSocketManager).GetField("onRepliedGameStatus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(WebSocketManager.I)).GetInvocationList());
 			using (Peer third = new Peer(server.Url, "Carol"))
 			{
 				game.Until(() => third.Bodies(10).Count > 0);
@@ -150,7 +152,29 @@ public class OnlineBattleTests
 			Assert.DoesNotContain(PuzzleGenerator.GetInstance().m_PuzzleList, i => i.IsObstaclePanel(i.m_Kind));
 			peer.SendGameMessage(2, 200, new[] { 10, 11, 12 }, Enumerable.Range(0, 49).ToArray(), Board(0));
 			game.Until(() => Commands.Find("Charas").GetComponentsInChildren<BattleChara>().Length > 0);
+			Transform chara = Commands.Find("Charas").GetComponentsInChildren<BattleChara>()[0].transform;
 			game.Until(() => PuzzleGenerator.GetInstance().m_PuzzleList.Any(i => i.m_Kind == PuzzleKind.PANEL_OBSTACLE));
+			PuzzleItem obstacle = PuzzleGenerator.GetInstance().m_PuzzleList.First(i => i.m_Kind == PuzzleKind.PANEL_OBSTACLE);
+
+			// The character leaves the stage while our attack flies; the attack still ends back in hiding.
+			game.Until(() => chara.localPosition.x < -300f);
+			int[] cells = Enumerable.Range(obstacle.GetIndex() < 7 ? 7 : 0, 5).ToArray();
+			foreach (int cell in cells)
+			{
+				At(cell).SetSprite(PuzzleKind.PANEL_05);
+			}
+			Transform attacker = Commands.Find("AttackChara").transform;
+			float hidden = attacker.localPosition.y;
+			game.Run("drag " + string.Join(" ", cells), "wait 2");
+			Assert.False(chara.gameObject.activeSelf);
+			Assert.Equal(hidden, attacker.localPosition.y);
+
+			// An obstacle left for five seconds turns back once; a kind it takes after that stays.
+			game.Until(() => obstacle.m_Kind != PuzzleKind.PANEL_OBSTACLE);
+			PuzzleKind kind = obstacle.m_Kind == PuzzleKind.PANEL_01 ? PuzzleKind.PANEL_02 : PuzzleKind.PANEL_01;
+			obstacle.SetSprite(kind);
+			game.Run("wait 1");
+			Assert.Equal(kind, obstacle.m_Kind);
 		}
 	}
 

@@ -60,10 +60,12 @@ public class SinglePlayerTests
 		using (Game game = new Game(null, "--offline"))
 		{
 			game.Launch();
+			Screen.width = 600;
 			game.Run("click Button Start", "wait 1.5", "click Single");
 			game.Until(() => game.Show().Contains("cues Ready"));
 			game.Until(() => game.Show().Contains("cues Ready Start"));
 			game.Until(() => !TimeManager.GetInstance().IsPause);
+			Assert.Equal(GameParameter.GeneratorScaleRateMax, PuzzleGenerator.GetInstance().transform.localScale.x);
 			game.Run("wait 1.5");
 			Assert.Contains("game time 58.", game.Show());
 			Assert.Contains("board\n  PANEL_0", game.Show());
@@ -139,6 +141,23 @@ public class SinglePlayerTests
 			int[] column = Enumerable.Range(0, 7).Select(r => 5 + r * 7).ToArray();
 			Assert.Equal(row.Concat(column).OrderBy(c => c), blasts.OrderBy(c => c));
 			Assert.Equal(PuzzleKind.PANEL_BOMB_SQUARE, square.m_Kind);
+
+			// The square bomb, fallen to cell 17, goes off between the end of a released chain's countdown and
+			// its recycling.
+			Paint(PuzzleKind.PANEL_03, 23, 24);
+			PuzzleItem released = At(24);
+			PuzzleItem blasted = At(16);
+			int recycled = 0;
+			released.OnDestroyItem += item => recycled++;
+			game.Run("drag 23 24");
+			game.Commands.Frames(15);
+			Input.SetMouse(Commands.CellPoint(17), true);
+			game.Until(() => blasted.m_State == PuzzleState.DEATH);
+			game.Commands.Frames(1);
+			Input.SetMouse(Commands.CellPoint(17), false);
+			Assert.True(blasted.transform.localScale.x > 100f);
+			game.Until(Settled);
+			Assert.Equal(1, recycled);
 		}
 	}
 

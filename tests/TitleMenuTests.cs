@@ -1,3 +1,5 @@
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +54,23 @@ public class TitleMenuTests
 				Assert.Equal(expected[i], game.State);
 			}
 		}
+	}
+
+	/// <summary>
+	/// The interstitial check ends, keeping the state it had, and the first screen opens.
+	/// </summary>
+	[Fact]
+	public void LaunchWithAnAnswerWithoutStatus_OpensTheFirstScreen()
+	{
+		WebApplication server = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+		server.MapGet("/ads/intchk", () => "{}");
+		server.StartAsync().Wait();
+		using (Game game = new Game(null, "--server", server.Urls.First()))
+		{
+			game.Launch();
+			Assert.Contains(game.State, new[] { "MENU", "FORTUNETELLING" });
+		}
+		server.StopAsync().Wait();
 	}
 
 	[Fact]
