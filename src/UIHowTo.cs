@@ -52,50 +52,50 @@ public class UIHowTo : UIController
 			this.m_HowToPanels = new UIHowTo.PanelAndPageIconPair[this.App.GameControl.HowToPanelNum];
 			for (int i = 0; i < this.App.GameControl.HowToPanelNum; i++)
 			{
-				GameObject gameObject;
+				GameObject panelObject;
 				if (this.App.GameControl.LandscapeMode)
 				{
-					gameObject = (UnityEngine.Object.Instantiate(this.m_HowToPanel_Prefab_Landscape) as GameObject);
+					panelObject = (UnityEngine.Object.Instantiate(this.m_HowToPanel_Prefab_Landscape) as GameObject);
 				}
 				else
 				{
-					gameObject = (UnityEngine.Object.Instantiate(this.m_HowToPanel_Prefab) as GameObject);
+					panelObject = (UnityEngine.Object.Instantiate(this.m_HowToPanel_Prefab) as GameObject);
 				}
-				if (!(gameObject == null))
+				if (panelObject != null)
 				{
-					gameObject.transform.parent = this.m_Grid.transform;
-					this.m_HowToPanels[i].m_Panel = gameObject.GetComponent<UIPanel>();
-					if (!(this.m_HowToPanels[i].m_Panel == null))
+					panelObject.transform.parent = this.m_Grid.transform;
+					this.m_HowToPanels[i].m_Panel = panelObject.GetComponent<UIPanel>();
+					if (this.m_HowToPanels[i].m_Panel != null)
 					{
-						Transform transform = this.m_HowToPanels[i].m_Panel.transform.FindChild("PrevButtonLocator");
-						Transform transform2 = this.m_HowToPanels[i].m_Panel.transform.FindChild("NextButtonLocator");
+						Transform prevLocator = this.m_HowToPanels[i].m_Panel.transform.FindChild("PrevButtonLocator");
+						Transform nextLocator = this.m_HowToPanels[i].m_Panel.transform.FindChild("NextButtonLocator");
 						// The first page gets no Prev button and the last gets no Next button. The
 						// buttons send their messages to this object.
 						if (i != 0)
 						{
-							GameObject gameObject2 = UnityEngine.Object.Instantiate(this.m_PrevButton_Prefab) as GameObject;
-							if (gameObject2 != null)
+							GameObject prevButton = UnityEngine.Object.Instantiate(this.m_PrevButton_Prefab) as GameObject;
+							if (prevButton != null)
 							{
-								gameObject2.transform.parent = transform;
-								gameObject2.transform.localPosition = Vector3.zero;
-								UIButtonMessage component = gameObject2.GetComponent<UIButtonMessage>();
-								if (component != null)
+								prevButton.transform.parent = prevLocator;
+								prevButton.transform.localPosition = Vector3.zero;
+								UIButtonMessage prevMessage = prevButton.GetComponent<UIButtonMessage>();
+								if (prevMessage != null)
 								{
-									component.target = base.gameObject;
+									prevMessage.target = base.gameObject;
 								}
 							}
 						}
 						if (i != this.App.GameControl.HowToPanelNum - 1)
 						{
-							GameObject gameObject3 = UnityEngine.Object.Instantiate(this.m_NextButton_Prefab) as GameObject;
-							if (gameObject3 != null)
+							GameObject nextButton = UnityEngine.Object.Instantiate(this.m_NextButton_Prefab) as GameObject;
+							if (nextButton != null)
 							{
-								gameObject3.transform.parent = transform2;
-								gameObject3.transform.localPosition = Vector3.zero;
-								UIButtonMessage component2 = gameObject3.GetComponent<UIButtonMessage>();
-								if (component2 != null)
+								nextButton.transform.parent = nextLocator;
+								nextButton.transform.localPosition = Vector3.zero;
+								UIButtonMessage nextMessage = nextButton.GetComponent<UIButtonMessage>();
+								if (nextMessage != null)
 								{
-									component2.target = base.gameObject;
+									nextMessage.target = base.gameObject;
 								}
 							}
 						}
@@ -104,18 +104,18 @@ public class UIHowTo : UIController
 						// for the panel's own index is lit.
 						if (this.App.GameControl.HowToPanelNum > 1)
 						{
-							Vector3 vector = (transform2.localPosition - transform.localPosition) / (float)(this.App.GameControl.HowToPanelNum + 1);
+							Vector3 iconStep = (nextLocator.localPosition - prevLocator.localPosition) / (this.App.GameControl.HowToPanelNum + 1);
 							this.m_HowToPanels[i].m_PageIcons = new PageIcon[this.App.GameControl.HowToPanelNum];
 							for (int j = 0; j < this.App.GameControl.HowToPanelNum; j++)
 							{
-								GameObject gameObject4 = NGUITools.AddChild(this.m_HowToPanels[i].m_Panel.gameObject, this.m_PageIcon);
-								if (!(gameObject4 == null))
+								GameObject iconObject = NGUITools.AddChild(this.m_HowToPanels[i].m_Panel.gameObject, this.m_PageIcon);
+								if (iconObject != null)
 								{
-									this.m_HowToPanels[i].m_PageIcons[j] = gameObject4.GetComponent<PageIcon>();
-									if (!(this.m_HowToPanels[i].m_PageIcons[j] == null))
+									this.m_HowToPanels[i].m_PageIcons[j] = iconObject.GetComponent<PageIcon>();
+									if (this.m_HowToPanels[i].m_PageIcons[j] != null)
 									{
 										this.m_HowToPanels[i].m_PageIcons[j].SetNowPage(i == j);
-										this.m_HowToPanels[i].m_PageIcons[j].transform.localPosition = transform.localPosition + vector * (float)(j + 1);
+										this.m_HowToPanels[i].m_PageIcons[j].transform.localPosition = prevLocator.localPosition + iconStep * (j + 1);
 										if (this.App.GameControl.LandscapeMode)
 										{
 											this.m_HowToPanels[i].m_PageIcons[j].transform.localPosition = new Vector3(this.m_HowToPanels[i].m_PageIcons[j].transform.localPosition.x, this.m_LandScpePageIcon_Y, this.m_HowToPanels[i].m_PageIcons[j].transform.localPosition.z);
@@ -124,19 +124,19 @@ public class UIHowTo : UIController
 								}
 							}
 						}
-						Transform transform3 = gameObject.transform.FindChild("Sprite");
-						if (transform3 != null)
+						Transform spriteTrans = panelObject.transform.FindChild("Sprite");
+						if (spriteTrans != null)
 						{
-							UISprite component3 = transform3.gameObject.GetComponent<UISprite>();
-							if (component3 != null)
+							UISprite sprite = spriteTrans.gameObject.GetComponent<UISprite>();
+							if (sprite != null)
 							{
 								// Backgrounds are "bg_howto00", "bg_howto01" and so on.
-								component3.spriteName = this.m_SpriteName + i.ToString("D2");
+								sprite.spriteName = this.m_SpriteName + i.ToString("D2");
 							}
 						}
-						gameObject.transform.localPosition = Vector3.zero;
-						gameObject.transform.localScale = Vector3.one;
-						NGUITools.SetActive(gameObject, true);
+						panelObject.transform.localPosition = Vector3.zero;
+						panelObject.transform.localScale = Vector3.one;
+						NGUITools.SetActive(panelObject, true);
 					}
 				}
 			}
@@ -162,15 +162,15 @@ public class UIHowTo : UIController
 	{
 		for (int i = 0; i < this.m_HowToPanels.GetLength(0); i++)
 		{
-			if (!(this.m_HowToPanels[i].m_Panel == null))
+			if (this.m_HowToPanels[i].m_Panel != null)
 			{
-				Transform transform = this.m_HowToPanels[i].m_Panel.transform.FindChild("Button Close");
-				if (!(transform == null))
+				Transform closeButton = this.m_HowToPanels[i].m_Panel.transform.FindChild("Button Close");
+				if (closeButton != null)
 				{
-					UIButtonMessage component = transform.gameObject.GetComponent<UIButtonMessage>();
-					if (component != null)
+					UIButtonMessage message = closeButton.gameObject.GetComponent<UIButtonMessage>();
+					if (message != null)
 					{
-						component.target = target;
+						message.target = target;
 					}
 				}
 			}
