@@ -43,14 +43,14 @@ public class MapArea : MonoBehaviour
 	/// </summary>
 	public void UpdateAreaStatus(bool unlocked, bool animFlag = false, int index = -1, DelegateUpdateAreaStatusCallback callback = null)
 	{
-		// num ends as the highest unlocked area among indices 0..10, so areaUnlocked must hold at
-		// least 11 entries. Only that area keeps m_YouNeko visible.
-		int num = 0;
-		for (int i = 0; i <= 10; i++)
+		// latestArea ends as the highest unlocked area among MAP_01..MAP_11, so areaUnlocked must
+		// hold at least 11 entries. Only that area keeps m_YouNeko visible.
+		int latestArea = 0;
+		for (int i = 0; i <= (int)Property.TAG_MAP_AREA.MAP_11; i++)
 		{
 			if (CustomSaveData.save_field.areaUnlocked[i])
 			{
-				num = i;
+				latestArea = i;
 			}
 		}
 		if (unlocked)
@@ -130,7 +130,7 @@ public class MapArea : MonoBehaviour
 				// neko whose drop was just started if this is not the newest area.
 				this.m_BlackNeko.gameObject.SetActive(false);
 				this.m_Flag.gameObject.SetActive(false);
-				if (index == num)
+				if (index == latestArea)
 				{
 					this.m_YouNeko.gameObject.SetActive(true);
 				}
@@ -142,7 +142,7 @@ public class MapArea : MonoBehaviour
 			else
 			{
 				this.m_BlackNeko.gameObject.SetActive(false);
-				if (index == num)
+				if (index == latestArea)
 				{
 					this.m_YouNeko.gameObject.SetActive(true);
 				}
@@ -181,15 +181,15 @@ public class MapArea : MonoBehaviour
 	/// </summary>
 	public void HideYouNeko(int index)
 	{
-		int num = 0;
-		for (int i = 0; i <= 10; i++)
+		int latestArea = 0;
+		for (int i = 0; i <= (int)Property.TAG_MAP_AREA.MAP_11; i++)
 		{
 			if (CustomSaveData.save_field.areaUnlocked[i])
 			{
-				num = i;
+				latestArea = i;
 			}
 		}
-		if (this.m_YouNeko != null && index != num)
+		if (this.m_YouNeko != null && index != latestArea)
 		{
 			this.m_YouNeko.gameObject.SetActive(false);
 		}

@@ -20,17 +20,17 @@ public class NekoLoader : MonoBehaviour
 	{
 		this.m_CacheTrans = base.transform;
 		this.m_Sprites = new List<exSprite>();
-		int num = 0;
-		foreach (Transform transform in this.m_CacheTrans)
+		int index = 0;
+		foreach (Transform child in this.m_CacheTrans)
 		{
-			if (!(transform.name != "item"))
+			if (child.name == "item")
 			{
-				exSprite component = transform.GetComponent<exSprite>();
-				if (!(component == null))
+				exSprite sprite = child.GetComponent<exSprite>();
+				if (sprite != null)
 				{
-					component.transform.localPosition = Vector3.left * 60f * (float)(num++);
-					component.transform.localRotation = Quaternion.Euler(Vector3.forward * 90f);
-					this.m_Sprites.Add(component);
+					sprite.transform.localPosition = Vector3.left * 60f * index++;
+					sprite.transform.localRotation = Quaternion.Euler(Vector3.forward * 90f);
+					this.m_Sprites.Add(sprite);
 				}
 			}
 		}
@@ -76,20 +76,20 @@ public class NekoLoader : MonoBehaviour
 				// v in 0..1 is split into count equal steps. For example with 5 sprites, v = 0.45
 				// gives 2, showing sprites 0..2. v = 1 would give 5, so it is clamped to 4. An
 				// empty sprite list would divide by zero.
-				float num = 1f / (float)count;
-				int num2 = (int)(v / num);
-				if (num2 >= count)
+				float step = 1f / count;
+				int last = (int)(v / step);
+				if (last >= count)
 				{
-					num2 = count - 1;
+					last = count - 1;
 				}
-				for (int j = 0; j <= num2; j++)
+				for (int j = 0; j <= last; j++)
 				{
-					exSprite exSprite = this.m_Sprites[j];
+					exSprite sprite = this.m_Sprites[j];
 					exAtlas atlas = null;
 					string name = null;
 					// A single visible sprite uses the stay atlas head; longer chains use tail,
 					// body pieces and a head at the end.
-					if (j == 0 && j == num2)
+					if (j == 0 && j == last)
 					{
 						atlas = this.m_StayAtlas;
 						name = this.GetPanelName(iKind, PanelParts.DEFAULT_HEAD);
@@ -99,7 +99,7 @@ public class NekoLoader : MonoBehaviour
 						atlas = this.m_ChainAtlas;
 						name = this.GetPanelName(iKind, PanelParts.CONNECT_TAIL01);
 					}
-					else if (j == num2)
+					else if (j == last)
 					{
 						atlas = this.m_ChainAtlas;
 						name = this.GetPanelName(iKind, PanelParts.CONNECT_HEAD01);
@@ -109,10 +109,10 @@ public class NekoLoader : MonoBehaviour
 						atlas = this.m_ChainAtlas;
 						name = this.GetPanelName(iKind, PanelParts.CONNECT_BODY11_S);
 					}
-					exSprite.gameObject.SetActive(true);
-					exSprite.SetSprite(atlas, atlas.GetIndexByName(name), false);
+					sprite.gameObject.SetActive(true);
+					sprite.SetSprite(atlas, atlas.GetIndexByName(name), false);
 				}
-				for (int k = num2 + 1; k < count; k++)
+				for (int k = last + 1; k < count; k++)
 				{
 					this.m_Sprites[k].gameObject.SetActive(false);
 				}

@@ -18,24 +18,24 @@ public class UIAvatarSelect : UIController
 		CustomSaveData.save_field.avatarUnlocked[3] = Singleton<GameParameter>.GetInstance().GetAvator(3, CustomSaveData.save_field.multiWin);
 		for (int i = 0; i < this.m_AvatarButtons.Length; i++)
 		{
-			Transform transform = this.m_AvatarButtons[i].transform;
+			Transform button = this.m_AvatarButtons[i].transform;
 			// The chosen avatar is checked before the lock state, so it stays clickable even when
 			// locked.
 			if (i == CustomSaveData.save_field.avatarIndex)
 			{
 				// Sprite names are 1-based, e.g. button 0 uses "avatar_1_on".
-				transform.FindChild("Background").GetComponent<UISprite>().spriteName = "avatar_" + (i + 1) + "_on";
-				transform.collider.enabled = true;
+				button.FindChild("Background").GetComponent<UISprite>().spriteName = "avatar_" + (i + 1) + "_on";
+				button.collider.enabled = true;
 			}
 			else if (CustomSaveData.save_field.avatarUnlocked[i])
 			{
-				transform.FindChild("Background").GetComponent<UISprite>().spriteName = "avatar_" + (i + 1) + "_off";
-				transform.collider.enabled = true;
+				button.FindChild("Background").GetComponent<UISprite>().spriteName = "avatar_" + (i + 1) + "_off";
+				button.collider.enabled = true;
 			}
 			else
 			{
-				transform.FindChild("Background").GetComponent<UISprite>().spriteName = "avatar_" + (i + 1) + "_lock";
-				transform.collider.enabled = false;
+				button.FindChild("Background").GetComponent<UISprite>().spriteName = "avatar_" + (i + 1) + "_lock";
+				button.collider.enabled = false;
 			}
 		}
 	}

@@ -32,12 +32,12 @@ public partial class UIController : MonoBehaviour
 				{
 					text = " Landscape";
 				}
-				GameObject gameObject = GameObject.Find("Common/UI Root (2D)");
-				if (gameObject == null)
+				GameObject rootObject = GameObject.Find("Common/UI Root (2D)");
+				if (rootObject == null)
 				{
 					return null;
 				}
-				UIController.m_RootUI = gameObject.GetComponent<UIRoot>();
+				UIController.m_RootUI = rootObject.GetComponent<UIRoot>();
 			}
 			return UIController.m_RootUI;
 		}
