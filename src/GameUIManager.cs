@@ -38,19 +38,19 @@ public class GameUIManager : EX2D_GUIController
 			break;
 
 		case "PuzzleItem_Bomb":
-			PuzzleItem item0 = iButton.GetComponent<PuzzleItem>();
-			if( item0 != null && item0.IsBombPanel(item0.m_Kind) )
+			PuzzleItem bombItem = iButton.GetComponent<PuzzleItem>();
+			if( bombItem != null && bombItem.IsBombPanel(bombItem.m_Kind) )
 			{
-				item0.OnTouchBombItem();
+				bombItem.OnTouchBombItem();
 			}
 
 			break;
 
 		case "PuzzleItem_Egg":
-			PuzzleItem item1 = iButton.GetComponent<PuzzleItem>();
-			if( item1 != null && item1.IsEggPanel(item1.m_Kind) )
+			PuzzleItem eggItem = iButton.GetComponent<PuzzleItem>();
+			if( eggItem != null && eggItem.IsEggPanel(eggItem.m_Kind) )
 			{
-				item1.OnTouchEggItem();
+				eggItem.OnTouchEggItem();
 			}
 			
 			break;

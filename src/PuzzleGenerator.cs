@@ -444,10 +444,10 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
     /// </summary>
     public void ChainItems()
     {
-        // Assumes at least two pressed panels, because the head reads array[1].
-        PuzzleItem[] array = m_PressList.ToArray();
+        // Assumes at least two pressed panels, because the head reads chain[1].
+        PuzzleItem[] chain = m_PressList.ToArray();
         Vector2 panelLengthVector = GameParameter.PanelLength;
-        for (int index = 0; index < array.Length; index++)
+        for (int index = 0; index < chain.Length; index++)
         {
             PanelParts panelParts = PanelParts.DEFAULT_HEAD;
             int X = 0;
@@ -456,56 +456,56 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
             if (index == 0)
             {
                 // XUpdate 
-                if (array[0].GetIndex() % panelLengthVector.x != array[1].GetIndex() % panelLengthVector.x)
+                if (chain[0].GetIndex() % panelLengthVector.x != chain[1].GetIndex() % panelLengthVector.x)
                 {
                     // X codes 0 and 1 mean a vertical link, and 2 and 3 mean a horizontal link.
                     // The head and tail only ever fill one of the two.
-                    Y = array[1].GetIndex() % panelLengthVector.x < array[0].GetIndex() % panelLengthVector.x ? 2 : 3;
+                    Y = chain[1].GetIndex() % panelLengthVector.x < chain[0].GetIndex() % panelLengthVector.x ? 2 : 3;
                 }
                 // YUpdate 
-                else if (array[0].GetIndex() / panelLengthVector.x != array[1].GetIndex() / panelLengthVector.x)
+                else if (chain[0].GetIndex() / panelLengthVector.x != chain[1].GetIndex() / panelLengthVector.x)
                 {
-                    X = array[1].GetIndex() / panelLengthVector.x < array[0].GetIndex() / panelLengthVector.x ? 0 : 1;
+                    X = chain[1].GetIndex() / panelLengthVector.x < chain[0].GetIndex() / panelLengthVector.x ? 0 : 1;
                 }
             }
             // 末尾
-            else if (index == array.Length - 1)
+            else if (index == chain.Length - 1)
             {
                 // XUpdate 
-                if (array[index].GetIndex() % panelLengthVector.x != array[index - 1].GetIndex() % panelLengthVector.x)
+                if (chain[index].GetIndex() % panelLengthVector.x != chain[index - 1].GetIndex() % panelLengthVector.x)
                 {
-                    Y = array[index].GetIndex() % panelLengthVector.x < array[index - 1].GetIndex() % panelLengthVector.x ? 2 : 3;
+                    Y = chain[index].GetIndex() % panelLengthVector.x < chain[index - 1].GetIndex() % panelLengthVector.x ? 2 : 3;
                 }
                 // YUpdate 
-                else if (array[index].GetIndex() / panelLengthVector.x != array[index - 1].GetIndex() / panelLengthVector.x)
+                else if (chain[index].GetIndex() / panelLengthVector.x != chain[index - 1].GetIndex() / panelLengthVector.x)
                 {
-                    X = array[index].GetIndex() / panelLengthVector.x < array[index - 1].GetIndex() / panelLengthVector.x ? 0 : 1;
+                    X = chain[index].GetIndex() / panelLengthVector.x < chain[index - 1].GetIndex() / panelLengthVector.x ? 0 : 1;
                 }
             }
             // 途中
             else
             {
                 // XUpdate 
-                if (array[index].GetIndex() % panelLengthVector.x != array[index - 1].GetIndex() % panelLengthVector.x)
+                if (chain[index].GetIndex() % panelLengthVector.x != chain[index - 1].GetIndex() % panelLengthVector.x)
                 {
-                    X = array[index].GetIndex() % panelLengthVector.x > array[index - 1].GetIndex() % panelLengthVector.x ? 2 : 3;
+                    X = chain[index].GetIndex() % panelLengthVector.x > chain[index - 1].GetIndex() % panelLengthVector.x ? 2 : 3;
                 }
                 // YUpdate 
-                else if (array[index].GetIndex() / panelLengthVector.x != array[index - 1].GetIndex() / panelLengthVector.x)
+                else if (chain[index].GetIndex() / panelLengthVector.x != chain[index - 1].GetIndex() / panelLengthVector.x)
                 {
-                    X = array[index].GetIndex() / panelLengthVector.x < array[index - 1].GetIndex() / panelLengthVector.x ? 0 : 1;
+                    X = chain[index].GetIndex() / panelLengthVector.x < chain[index - 1].GetIndex() / panelLengthVector.x ? 0 : 1;
                 }
                 // XUpdate 
-                if (array[index + 1].GetIndex() % panelLengthVector.x != array[index].GetIndex() % panelLengthVector.x)
+                if (chain[index + 1].GetIndex() % panelLengthVector.x != chain[index].GetIndex() % panelLengthVector.x)
                 {
-                    Y = array[index + 1].GetIndex() % panelLengthVector.x < array[index].GetIndex() % panelLengthVector.x ? 2 : 3;
+                    Y = chain[index + 1].GetIndex() % panelLengthVector.x < chain[index].GetIndex() % panelLengthVector.x ? 2 : 3;
                 }
                 // YUpdate 
-                else if (array[index + 1].GetIndex() / panelLengthVector.x != array[index].GetIndex() / panelLengthVector.x)
+                else if (chain[index + 1].GetIndex() / panelLengthVector.x != chain[index].GetIndex() / panelLengthVector.x)
                 {
                     // For a middle panel, X describes the link to the previous panel and Y the
                     // link to the next one.
-                    Y = array[index + 1].GetIndex() / panelLengthVector.x > array[index].GetIndex() / panelLengthVector.x ? 0 : 1;
+                    Y = chain[index + 1].GetIndex() / panelLengthVector.x > chain[index].GetIndex() / panelLengthVector.x ? 0 : 1;
                 }
             }
 
@@ -516,7 +516,7 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
                 panelParts = PanelParts.CONNECT_HEAD01;
             }
             // 末尾
-            else if (index == array.Length - 1)
+            else if (index == chain.Length - 1)
             {
                 panelParts = PanelParts.CONNECT_TAIL01;
             }
@@ -535,18 +535,18 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
                 }
             }
             // 属性に合わせて色変更
-            if (array[0].m_Kind != array[index].m_Kind)
+            if (chain[0].m_Kind != chain[index].m_Kind)
             {
-                array[index].SetSprite(array[0].m_Kind);
+                chain[index].SetSprite(chain[0].m_Kind);
             }
 
             // Only the last two panels get new sprites. Earlier panels keep the shape they were
             // given when they were the tail or next to it.
-            if (index >= array.Length - 2)
+            if (index >= chain.Length - 2)
             {
                 // The sprite code packs both links into one number. For example, X=1 and Y=3 gives
                 // 13.
-                array[index].ChangeSprite(panelParts, X * 10 + Y);
+                chain[index].ChangeSprite(panelParts, X * 10 + Y);
             }
         }
     }
@@ -712,7 +712,7 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
         if(m_PressList.Count >= GameParameter.ChangeBombCountMin && m_PressList[0].m_Kind == PuzzleKind.PANEL_06)
         {
             toggleGreaterThan5 = true;
-            bombKind = (PuzzleKind)((int)FirstPanelKind + 9);
+            bombKind = (PuzzleKind)((int)FirstPanelKind + (int)PuzzleKind.PANEL_EGG01);
         }
 
         // A square bomb needs a chain length that is an exact square, starting from side
@@ -859,15 +859,14 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
     /// </summary>
     public void CallParticleBomb(Vector3 iPos)
     {
-        GameObject o = Instantiate(m_BombParticlePrefab, iPos, Quaternion.identity) as GameObject;
-
+        Instantiate(m_BombParticlePrefab, iPos, Quaternion.identity);
     }
     /// <summary>
     /// リリースパーティクルの呼び出し
     /// </summary>
     public void CallParticleBlack(Vector3 iPos)
     {
-        GameObject o = Instantiate(m_BlackParticlePrefab, iPos, Quaternion.identity) as GameObject;
+        Instantiate(m_BlackParticlePrefab, iPos, Quaternion.identity);
     }
 
 
@@ -964,16 +963,16 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
 	}
 
 
-    public void SetMapIndex(int index, bool flag)
+    public void SetMapIndex(int index, bool taken)
     {
-        if (flag)
+        if (taken)
         {
             // m_MapIndex is null after ClearPuzzleList until GenerateAll recreates it.
-            m_MapIndex[index] = 1;
+            m_MapIndex[index] = (int)PuzzleMapState.GROUND;
         }
         else
         {
-            m_MapIndex[index] = 0;
+            m_MapIndex[index] = (int)PuzzleMapState.NONE;
         }        
 
     }

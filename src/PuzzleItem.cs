@@ -54,11 +54,11 @@ public class PuzzleItem : MonoBehaviour
         if (m_Instance == null) { m_Instance = this; }
         if (m_ButtonEx == null)
         {
-            EX2D_Button component = gameObject.GetComponent<EX2D_Button>();
-            if (component != null)
+            EX2D_Button button = gameObject.GetComponent<EX2D_Button>();
+            if (button != null)
             {
-                component.CallBackClass = GameController.ButtonTargetObject;
-                m_ButtonEx = component;
+                button.CallBackClass = GameController.ButtonTargetObject;
+                m_ButtonEx = button;
             }
         }
 
@@ -428,7 +428,7 @@ public class PuzzleItem : MonoBehaviour
         {
             // Eggs use the image of their colour kind, which is the egg kind minus 9, with the
             // fixed "_00" part.
-            texname = texname + "_" + GetKindName((PuzzleKind)((int)iKind - 9)) + "_00";
+            texname = texname + "_" + GetKindName((PuzzleKind)((int)iKind - (int)PuzzleKind.PANEL_EGG01)) + "_00";
         }
         else if (IsObstaclePanel(iKind))
         {
@@ -785,7 +785,7 @@ public class PuzzleItem : MonoBehaviour
         // An egg's kind minus 9 is the colour kind it clears. Pieces that are falling count, and
         // pieces in the current drag do not. The query is lazy and is evaluated again by Count()
         // below. Because deaths are deferred through Invoke, both passes see the same states.
-        var targets = m_Generator.m_PuzzleList.ToArray().Where(item => { return (item.m_State == PuzzleState.STAY || item.m_State == PuzzleState.MOVE) && (int)item.m_Kind == (int)m_Kind - 9 && !m_Generator.m_PressList.Contains(item); });
+        var targets = m_Generator.m_PuzzleList.ToArray().Where(item => { return (item.m_State == PuzzleState.STAY || item.m_State == PuzzleState.MOVE) && (int)item.m_Kind == (int)m_Kind - (int)PuzzleKind.PANEL_EGG01 && !m_Generator.m_PressList.Contains(item); });
         foreach(var item in targets)
         {
             InvokeDeath(item, 1, 0);
@@ -925,7 +925,7 @@ public class PuzzleItem : MonoBehaviour
         {
             // Depth follows the row: each row up moves the sprite 1 forward, minus a fixed 1 back.
             // This replaces any earlier offset instead of adding to it.
-            m_NormalSprite.transform.localPosition = Vector3.forward * (float)(m_Index / (int)GameParameter.PanelLength.x) * (1.0f)
+            m_NormalSprite.transform.localPosition = Vector3.forward * (m_Index / (int)GameParameter.PanelLength.x) * (1.0f)
                                                      + Vector3.back * (1.0f);
         }
     }
@@ -954,7 +954,7 @@ public class PuzzleItem : MonoBehaviour
             sec -= Time.deltaTime;
             // Jitters left or right by 0.006 each frame. The callback runs once, after the time
             // has run out.
-            m_NormalSprite.transform.localPosition = Vector3.right * (((float)UnityEngine.Random.Range(0, 2) * 2 - 1) * 0.006f);
+            m_NormalSprite.transform.localPosition = Vector3.right * ((UnityEngine.Random.Range(0, 2) * 2 - 1) * 0.006f);
 
             yield return null;
         }
@@ -986,13 +986,13 @@ public class PuzzleItem : MonoBehaviour
         // below is not GROUND. It frees its old cell first and then claims the new one.
         if (m_Index >= panelLength.x)
         {
-            bool flag = false;
+            bool onGround = false;
             if (m_Generator.GetMapIndex(m_Index - (int)panelLength.x) == (int)PuzzleMapState.GROUND)
             {
-                flag = true;
+                onGround = true;
             }
 
-            if ( ! flag)
+            if ( ! onGround)
             {
                 m_NormalSprite.transform.localPosition = Vector3.zero;
                 m_Generator.SetMapIndex(this.m_Index, false);
@@ -1007,8 +1007,8 @@ public class PuzzleItem : MonoBehaviour
         {
             // Each frame the sprite is offset by 0.0015 on both axes in a random direction,
             // without building up.
-            m_NormalSprite.transform.localPosition = Vector3.right * (((float)UnityEngine.Random.Range(0, 2) * 2 - 1) * 0.0015f) +
-                                                     Vector3.up * (((float)UnityEngine.Random.Range(0, 2) * 2 - 1) * 0.0015f);
+            m_NormalSprite.transform.localPosition = Vector3.right * ((UnityEngine.Random.Range(0, 2) * 2 - 1) * 0.0015f) +
+                                                     Vector3.up * ((UnityEngine.Random.Range(0, 2) * 2 - 1) * 0.0015f);
         }
 
 

@@ -193,7 +193,7 @@ private System.Collections.IEnumerator IE_PlayDestroyItems(int[] items, int acti
 			if( i == items.Length - 1 && actionType == 1 && items.Length >= GameParameter.ChangeBombCountMin ) {
 				if(isWhite == true) {
 					// Egg kinds sit 9 above their base kind; GetPanelName subtracts the same 9.
-					aItem.SetSprite((PuzzleKind)((int)eggKind + 9));
+					aItem.SetSprite((PuzzleKind)((int)eggKind + (int)PuzzleKind.PANEL_EGG01));
 				} else if(isHorizon == true) {
 					aItem.SetSprite(PuzzleKind.PANEL_BOMB_HORIZON);	
 				} else if(isVertical == true) {

@@ -128,11 +128,11 @@ void Update() {
     /// Sets the index.
     /// </summary>
     /// <param name="iIndex"> item index. </param>
-    public void SetIndex(int iIndex, bool flag)
+    public void SetIndex(int iIndex, bool taken)
     {
-        // flag true marks the cell taken and false frees it. The index must lie inside MapIndex.
+        // taken true marks the cell taken and false frees it. The index must lie inside MapIndex.
         m_Index = iIndex;
-        if (flag == true) {
+        if (taken == true) {
             WipeController.GetInstance().MapIndex[m_Index] = 1;
         } else {
             WipeController.GetInstance().MapIndex[m_Index] = 0;
@@ -336,7 +336,7 @@ void Update() {
 		} else if (iKind == PuzzleKind.PANEL_06) {
 			resName += "_" + this.GetKindName(PuzzleKind.PANEL_06) + "_" + this.GetPartName(iPart);
 		} else if(this.IsEggPanel(iKind)) {
-			resName += "_" + this.GetKindName((PuzzleKind)((int)iKind - 9)) + "_00";
+			resName += "_" + this.GetKindName((PuzzleKind)((int)iKind - (int)PuzzleKind.PANEL_EGG01)) + "_00";
 		} else if (this.IsObstaclePanel(iKind)) {
 			resName += "_g_00";
 		} else {
