@@ -108,16 +108,16 @@ public class GameParameter :  Singleton<GameParameter>
 	public	static	string[]	PanelTexNameKinds {  get	{ return( GameParameter.GetInstance().m_PanelTexNameKinds ); } }
 	public	static	string		GetPanelTexNameParts( PanelParts iPart )
 	{
-		string	tmp = string.Empty;
-		GameParameter.GetInstance().m_PanelTexNameParts.ForEach( delegate(PanelPartsName T)
+		string	column = string.Empty;
+		GameParameter.GetInstance().m_PanelTexNameParts.ForEach( delegate(PanelPartsName entry)
 		                                                        {
 			// The first matching entry wins; later duplicates for the same part are ignored. No
 			// match returns an empty string.
-			if( tmp.Equals(string.Empty) && T.parts == iPart ){
-				tmp = T.column;
+			if( column.Equals(string.Empty) && entry.parts == iPart ){
+				column = entry.column;
 			}
 		});
-		return( tmp );
+		return( column );
 	}
 
 
@@ -166,10 +166,10 @@ public class GameParameter :  Singleton<GameParameter>
 		{
 			AreaList.InnerClass[] AreaList = m_AreaList.Param;
 			
-			for( int areaIndex2 = 0; areaIndex2 < AreaList.Length; ++areaIndex2 )
+			for( int entryIndex = 0; entryIndex < AreaList.Length; ++entryIndex )
 			{
 				// An area with several entries is unlocked when any one of them is reached.
-				if( winCount >= AreaList[areaIndex2].Value && AreaList[areaIndex2].AreaNumber == areaIndex)
+				if( winCount >= AreaList[entryIndex].Value && AreaList[entryIndex].AreaNumber == areaIndex)
 				{
 					return true;
 				}
@@ -224,12 +224,12 @@ public class GameParameter :  Singleton<GameParameter>
 	// ここから下プラットフォーム固有処理
 	private void Start ()
 	{
-		int	tmp = 0;
+		int	firstScore = 0;
 		// With an empty table the inspector values stay; otherwise only entry 0 is kept and the
 		// rest is rebuilt.
 		if( m_AddScoreTable.Length > 0 )
 		{
-			tmp = m_AddScoreTable[0];
+			firstScore = m_AddScoreTable[0];
 			m_AddScoreTable = null;
 			// One entry per possible cleared tile count plus one. With a 7 by 7 board that is 50
 			// entries, entry 10 holding 1000. The step is a fixed 100, not m_ScoreCoeffcient.
@@ -238,7 +238,7 @@ public class GameParameter :  Singleton<GameParameter>
 			{
 				m_AddScoreTable[i] = i * 100;
 			}
-			m_AddScoreTable[0] = tmp;
+			m_AddScoreTable[0] = firstScore;
 		}
 	}
 }

@@ -78,7 +78,7 @@ public class GameUILayout : Singleton<GameUILayout>
 		
 			// The ratio is clamped between 1 and GeneratorScaleRateMax and scales the puzzle
 			// generator. With a 1.2 ratio against the stored screen and a 1.05 maximum, it becomes 1.05.
-			tWHRate = (float)Screen.width / (float)Screen.height;
+			tWHRate = (float)Screen.width / Screen.height;
 			tWHRate = tWHRate / ( tSpriteSize.x / tSpriteSize.y );
 			if( tWHRate <1.0f )
 				tWHRate = 1;

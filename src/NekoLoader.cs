@@ -125,16 +125,7 @@ public class NekoLoader : MonoBehaviour
 	/// </summary>
 	public string GetPanelName(PuzzleKind iKind, PanelParts iPart)
 	{
-		string text = GameParameter.PanelTexNameHead;
-		text = string.Concat(new string[]
-		{
-			text,
-			"_",
-			this.GetKindName(iKind),
-			"_",
-			this.GetPartName(iPart)
-		});
-		return text;
+		return GameParameter.PanelTexNameHead + "_" + this.GetKindName(iKind) + "_" + this.GetPartName(iPart);
 	}
 
 	public string GetKindName(PuzzleKind iKind)

@@ -49,7 +49,7 @@ public class Player : Singleton<Player> {
 	{
 		// The stored score is a float and is rounded up for display and callers, so 12.2 reads as
 		// 13.
-		return (int)Mathf.CeilToInt(Player.GetInstance().m_Score);
+		return Mathf.CeilToInt(Player.GetInstance().m_Score);
 	}
 
 	// スコア加算率取得

@@ -167,9 +167,7 @@ public class TimeManager : Singleton<TimeManager>
 		if( m_CloudOffset >= 316f * 2 ) { m_CloudOffset = 0f; }
 
 		// transformはコンポーネント実体のも変更する必要がある.
-		var pos = Vector3.zero;
-		
-		pos = m_BGCloud1_0.transform.position;
+		var pos = m_BGCloud1_0.transform.position;
 		pos.x = m_CloudOffset;
 		m_BGCloud1_0.transform.position = pos;
 		
@@ -292,8 +290,7 @@ public class TimeManager : Singleton<TimeManager>
 
 		// start
 		// 追加
-		string honor = string.Empty;
-		honor = Singleton<GameParameter>.GetInstance().GetHonor( CustomSaveData.save_field.multiWin );
+		string honor = Singleton<GameParameter>.GetInstance().GetHonor( CustomSaveData.save_field.multiWin );
 		Player.LastHonor = honor;
 		// end
 		
