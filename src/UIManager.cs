@@ -72,9 +72,9 @@ public class UIManager : MonoBehaviour {
 
 		// Leading space matters: panel names are built as "Panel Title Portrait" or "Panel Title
 		// Landscape", so this suffix must match the child object names exactly.
-		string diplay_mode = " Portrait";
+		string panel_suffix = " Portrait";
 		if (App.GameControl.LandscapeMode) {
-			diplay_mode = " Landscape";
+			panel_suffix = " Landscape";
 		}
 
 		// テスト広告
@@ -103,24 +103,24 @@ public class UIManager : MonoBehaviour {
 
 		// 各シーンのコントローラを抽出しておく
 		// Menu関連
-		m_MenuUI					= GetUIController<UIMenu>(               "Anchor Center/Panel Title" + diplay_mode);
-		m_GameUI					= GetUIController<UIController>(         "Anchor Center/Panel Game" + diplay_mode);
-		m_RankingUI					= GetUIController<UIRanking>(            "Anchor Center/Panel Ranking" + diplay_mode);
+		m_MenuUI					= GetUIController<UIMenu>(               "Anchor Center/Panel Title" + panel_suffix);
+		m_GameUI					= GetUIController<UIController>(         "Anchor Center/Panel Game" + panel_suffix);
+		m_RankingUI					= GetUIController<UIRanking>(            "Anchor Center/Panel Ranking" + panel_suffix);
 		m_HowToUI					= GetUIController<UIHowTo>(              "Anchor Center/Panel HowTo");
-		m_PauseMenu					= GetUIController<UIPauseMenu>(          "Anchor Center/Panel Pause Menu" + diplay_mode);
+		m_PauseMenu					= GetUIController<UIPauseMenu>(          "Anchor Center/Panel Pause Menu" + panel_suffix);
 		m_GameOver					= GetUIController<UIGameOver>(           "Anchor Center/Panel GameOver");
-		m_RegisterRanking			= GetUIController<UIRegisterRanking>(    "Anchor Center/Panel Register Ranking" + diplay_mode);
+		m_RegisterRanking			= GetUIController<UIRegisterRanking>(    "Anchor Center/Panel Register Ranking" + panel_suffix);
 		m_FortuneTelling			= GetUIController<UIFortuneTelling>(     "Anchor Center/Panel FortuneTelling");
 		m_RecommendApp				= GetUIController<UIRecommendApp>(       "Anchor Center/Panel RecommendApp");
 		m_GooglePlus				= GetUIController<UIGooglePlus>(         "Anchor Center/Panel GooglePlus");
 		m_SNSMenu					= GetUIController<UISNS>(				 "Anchor Center/Panel SNS");
 		m_PrivacyPolicy				= GetUIController<UIPrivacyPolicy>(	     "Anchor Center/Panel PrivacyPolicy");
-		m_ModeSelectUI				= GetUIController<UIModeSelect>(		 "Anchor Center/Panel Mode Select" + diplay_mode );
-		m_MatchingUI				= GetUIController<UIMatching>(			 "Anchor Center/Panel Matching" + diplay_mode );
-		m_MapMenuUI					= GetUIController<UIMapMenu>(			 "Anchor Center/Panel Map Menu" + diplay_mode );
-		m_MultiStartUI				= GetUIController<UIMultiStart>(		 "Anchor Center/Panel Multi Start" + diplay_mode );
-		m_MultiResultUI				= GetUIController<UIMultiResult>(		 "Anchor Center/Panel Multi Result" + diplay_mode );
-		m_AvatarSelectUI			= GetUIController<UIAvatarSelect>(		 "Anchor Center/Panel Avatar Select" + diplay_mode );
+		m_ModeSelectUI				= GetUIController<UIModeSelect>(		 "Anchor Center/Panel Mode Select" + panel_suffix );
+		m_MatchingUI				= GetUIController<UIMatching>(			 "Anchor Center/Panel Matching" + panel_suffix );
+		m_MapMenuUI					= GetUIController<UIMapMenu>(			 "Anchor Center/Panel Map Menu" + panel_suffix );
+		m_MultiStartUI				= GetUIController<UIMultiStart>(		 "Anchor Center/Panel Multi Start" + panel_suffix );
+		m_MultiResultUI				= GetUIController<UIMultiResult>(		 "Anchor Center/Panel Multi Result" + panel_suffix );
+		m_AvatarSelectUI			= GetUIController<UIAvatarSelect>(		 "Anchor Center/Panel Avatar Select" + panel_suffix );
 		m_Sound						= GetUIController<UISound>(              "Anchor Center/Panel Sound");
 		m_Dialog					= GetUIController<UIDialog>(             "Anchor Center/Panel Dialog");
 
@@ -570,7 +570,7 @@ public class UIManager : MonoBehaviour {
 		for(int i = 0; i < m_StampObject.Length; i++) {
 			pos = m_StampObject[i].transform.localPosition;
 			//-Z座標で前後を決める。銅貨よりも手前に置く為+1
-			pos.z = -(float)(i+1);
+			pos.z = -(i+1);
 			m_StampObject[i].transform.localPosition = pos;
 			NGUITools.SetActive( m_StampObject[i].gameObject, false ); 
 		}
@@ -599,7 +599,7 @@ public class UIManager : MonoBehaviour {
 		for(int i = 0; i < m_StampObject.Length; i++) {
 			pos = m_StampObject[i].transform.localPosition;
 			//-Z座標で前後を決める。銅貨よりも手前に置く為+1
-			pos.z = -(float)(i+1);
+			pos.z = -(i+1);
 			m_StampObject[i].transform.localPosition = pos;
 		}
 		// Shows one stamp every 0.05 s; with 10 stamps the sequence takes about 0.5 s before the

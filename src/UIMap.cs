@@ -187,8 +187,7 @@ public class UIMap : UIController {
 		{
 			Singleton<GooglePlayGameService>.GetInstance().UnlockAchievement("ACHIEVEMENT_ID_2",100.0f);
 		}
-		// Index 10 is used directly, not through TAG_MAP_AREA.
-		if(CustomSaveData.save_field.areaUnlocked[10])
+		if(CustomSaveData.save_field.areaUnlocked[(int)Property.TAG_MAP_AREA.MAP_11])
 		{
 			Singleton<GooglePlayGameService>.GetInstance().UnlockAchievement("ACHIEVEMENT_ID_3",100.0f);
 		}

@@ -67,10 +67,10 @@ public class UIMultiResult : UIRetryMenuBase
 			m_PanelRank = find.gameObject;
 		}
 
-		Transform findTime = m_CacheTrans.FindChild("Panel Map/MapPanel Locator");
-		if( null != findTime )
+		Transform findLocator = m_CacheTrans.FindChild("Panel Map/MapPanel Locator");
+		if( null != findLocator )
 		{
-			m_MapPanelLocator = findTime.gameObject;
+			m_MapPanelLocator = findLocator.gameObject;
 		}
 
 		//LINEの採用

@@ -161,7 +161,7 @@ public class WebSocketManager : MonoBehaviour
 			}
 		};
 
-		m_WebSocket.OnClosed += (sender, num, iMessage) => 
+		m_WebSocket.OnClosed += (sender, code, iMessage) => 
 		{
 			if(this.onDisconnected != null)
 				this.onDisconnected();

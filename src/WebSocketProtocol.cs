@@ -53,9 +53,9 @@ public class WebSocketProtocol
 		m_SessionID = sessionID;
 	}
 
-	public static void SetRoomID(string sessionID)
+	public static void SetRoomID(string roomID)
 	{
-		m_RoomID = sessionID;
+		m_RoomID = roomID;
 	}
 
 	#region クライアント側からの送信メッセージ
@@ -251,8 +251,7 @@ public class WebSocketProtocol
 	}
 
 	private static string Hash2JSON(System.Collections.Hashtable hash){
-		string json = MiniJSON.Json.Serialize(hash);
-		return json;
+		return MiniJSON.Json.Serialize(hash);
 	}
 	#endregion
 
