@@ -119,9 +119,9 @@ public class AttackChara : MonoBehaviour {
 			})
 		));
 
-		Vector3 endPosition2 = new Vector3( m_CacheTrans.localPosition.x, m_HidePosition.y, m_CacheTrans.localPosition.z);
+		Vector3 hidePosition = new Vector3( m_CacheTrans.localPosition.x, m_HidePosition.y, m_CacheTrans.localPosition.z);
 		iTween.MoveTo(m_CacheTrans.gameObject, iTween.Hash(
-			"position" , endPosition2 ,
+			"position" , hidePosition ,
 			"delay" , 0.5f ,
 			"time" , 1f ,
 			"islocal" , true,

@@ -41,10 +41,10 @@ public class BattlePanel : MonoBehaviour
 	{
 		m_CacheTrans = transform;
 
-		var antr = m_CacheTrans.Find("anim");
+		var animRoot = m_CacheTrans.Find("anim");
 		// Every child of "anim" is a frame, hidden at start; each may hold "00_neko" for the
 		// player and "01_neko" for the rival.
-		foreach (Transform tr in antr)
+		foreach (Transform tr in animRoot)
 		{
 			tr.gameObject.SetActive(false);
 

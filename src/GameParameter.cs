@@ -134,17 +134,17 @@ public class GameParameter :  Singleton<GameParameter>
 	{
 		if( m_HonorList != null )
 		{
-			HonorList.InnerClass[] HonorList = m_HonorList.Param;
+			HonorList.InnerClass[] honors = m_HonorList.Param;
 			
 			// Searched from the highest entry down, so the first threshold the count reaches gives
 			// the highest title earned.
-			for( int honorIndex = HonorList.Length - 1; honorIndex >= 0; --honorIndex )
+			for( int honorIndex = honors.Length - 1; honorIndex >= 0; --honorIndex )
 			{
 				//デフォルト値として、最下位のは0で設定しているので以上かどうかで値が正しくなる
-				if( winCount >= HonorList[honorIndex].Value || honorIndex == 0 )
+				if( winCount >= honors[honorIndex].Value || honorIndex == 0 )
 				{
 					//連勝数、表示数から称号（文章）を参照する
-					Message.Game_msg honor_key = (Message.Game_msg)System.Enum.Parse(typeof(Message.Game_msg), HonorList[honorIndex].Key);
+					Message.Game_msg honor_key = (Message.Game_msg)System.Enum.Parse(typeof(Message.Game_msg), honors[honorIndex].Key);
 					
 					string honor = App.UI.GetGameMessage(honor_key);
 					
@@ -164,12 +164,12 @@ public class GameParameter :  Singleton<GameParameter>
 	{
 		if( m_AreaList != null )
 		{
-			AreaList.InnerClass[] AreaList = m_AreaList.Param;
+			AreaList.InnerClass[] areas = m_AreaList.Param;
 			
-			for( int entryIndex = 0; entryIndex < AreaList.Length; ++entryIndex )
+			for( int entryIndex = 0; entryIndex < areas.Length; ++entryIndex )
 			{
 				// An area with several entries is unlocked when any one of them is reached.
-				if( winCount >= AreaList[entryIndex].Value && AreaList[entryIndex].AreaNumber == areaIndex)
+				if( winCount >= areas[entryIndex].Value && areas[entryIndex].AreaNumber == areaIndex)
 				{
 					return true;
 				}
@@ -182,11 +182,10 @@ public class GameParameter :  Singleton<GameParameter>
 	{
 	  if( m_AreaList != null )
 	  {
-	    AreaList.InnerClass[] AreaList = m_AreaList.Param;
-	    AreaList.InnerClass next = null; 
+	    AreaList.InnerClass[] areas = m_AreaList.Param;
 	    // Takes the first entry in list order with a threshold above the count, so the list is
 	    // expected in rising order. Returns -1 when none is left.
-	    next = AreaList.FirstOrDefault( c => c.Value > winCount );
+	    AreaList.InnerClass next = areas.FirstOrDefault( c => c.Value > winCount );
 	    if ( next != null ) return next.Value;
 	  }
 	  return -1;
@@ -196,10 +195,10 @@ public class GameParameter :  Singleton<GameParameter>
 	{
 		if( m_AvatorList != null )
 		{
-			AvatorList.InnerClass[] AvatarList = m_AvatorList.Param;
+			AvatorList.InnerClass[] avatars = m_AvatorList.Param;
 
 			// No bounds check: avatorIndex must be within the list length.
-			if( winCount >= AvatarList[avatorIndex].Value )
+			if( winCount >= avatars[avatorIndex].Value )
 			{
 				return( true );
 			}
@@ -211,11 +210,11 @@ public class GameParameter :  Singleton<GameParameter>
 	{
 		if( m_AvatorList != null )
 		{
-			AvatorList.InnerClass[] AvatarList = m_AvatorList.Param;
+			AvatorList.InnerClass[] avatars = m_AvatorList.Param;
 			
 			// True only on the exact count, so the unlock is reported once, when the streak
 			// reaches that value.
-			if( winCount == AvatarList[avatorIndex].Value ){
+			if( winCount == avatars[avatorIndex].Value ){
 				return( true );
 			}
 		}

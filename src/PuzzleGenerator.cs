@@ -787,7 +787,7 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
             // width of 7 and a first index of 10, the expected indexes are 10, 11, 17 and 18.
             for (int i = 1; i < squareBlockIndexes.Count; i++)
             {
-                if (squareIndexs[i] != oriIndex + (i % squareLength) + ((int)(i / squareLength) * GameParameter.PanelLength.x))
+                if (squareIndexs[i] != oriIndex + (i % squareLength) + ((i / squareLength) * GameParameter.PanelLength.x))
                 {
                     toggleSquareBomb = false;
                     break;

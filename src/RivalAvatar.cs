@@ -244,13 +244,13 @@ public class RivalAvatar : MonoBehaviour
 	/// </summary>
 	public void SetSprite( Mode mode )
 	{
-		string moodText = "c";
+		string kindText = "c";
 		switch( m_KindIndex )
 		{
-			case 0:	moodText = "c";	break;
-			case 1:	moodText = "d";	break;
-			case 2:	moodText = "e";	break;
-			case 3:	moodText = "a";	break;
+			case 0:	kindText = "c";	break;
+			case 1:	kindText = "d";	break;
+			case 2:	kindText = "e";	break;
+			case 3:	kindText = "a";	break;
 		}
 		
 		m_Mode = mode;
@@ -262,7 +262,7 @@ public class RivalAvatar : MonoBehaviour
 			case Mode.DAMAGE:	modeText = "90";	break;
 		}
 		
-		string text = "panel_" + moodText + "_" + modeText;
+		string text = "panel_" + kindText + "_" + modeText;
 		
 		m_Sprite.SetSprite( m_Sprite.atlas, m_Sprite.atlas.GetIndexByName( text ), false );
 	}

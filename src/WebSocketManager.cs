@@ -167,7 +167,7 @@ public class WebSocketManager : MonoBehaviour
 				this.onDisconnected();
 		};
 
-		m_WebSocket.OnError += (webosocket, exception) => 
+		m_WebSocket.OnError += (websocket, exception) => 
 		{
 			if(this.onUnknownErrorOccured != null)
 				this.onUnknownErrorOccured();
