@@ -92,7 +92,7 @@ public class StatusPanel : MonoBehaviour
 				m_LoseNumLabelUnits[0].text = "Loss";
 			}
 			sprite = m_NekoWin.GetComponent<UISprite>();
-			if(sprite != null && CustomSaveData.save_field.avatarIndex >= 0 && CustomSaveData.save_field.avatarIndex <= 3)
+			if(sprite != null && CustomSaveData.save_field.avatarIndex >= 0 && CustomSaveData.save_field.avatarIndex < imgIndexs.Length)
 			{
 				sprite.spriteName = "resuilt_cat_win_" + imgIndexs[CustomSaveData.save_field.avatarIndex] + "_00";
 			}
@@ -110,7 +110,7 @@ public class StatusPanel : MonoBehaviour
 			m_PlayerScoreLabels[1].text = Singleton<BattleManager>.GetInstance().PlayerResultScore.ToString();
 			m_RivalScoreLabels[1].text = Singleton<BattleManager>.GetInstance().RivalResultScore.ToString();
 			sprite = m_NekoLose.GetComponent<UISprite>();
-			if(sprite != null && CustomSaveData.save_field.avatarIndex >= 0 && CustomSaveData.save_field.avatarIndex <= 3)
+			if(sprite != null && CustomSaveData.save_field.avatarIndex >= 0 && CustomSaveData.save_field.avatarIndex < imgIndexs.Length)
 			{
 				sprite.spriteName = "resuilt_cat_lose_" + imgIndexs[CustomSaveData.save_field.avatarIndex] + "_00";
 			}

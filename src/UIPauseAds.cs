@@ -106,7 +106,7 @@ public class UIPauseAds:MonoBehaviour
 		WWW www = new WWW(AdList[index].icon);
 		yield return www;
 
-		Texture2D tex =  (Texture2D)www.texture;
+		Texture2D tex = www.texture;
 
 		if(null != tex)
 		{
