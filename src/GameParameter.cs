@@ -206,7 +206,7 @@ public class GameParameter :  Singleton<GameParameter>
 		return( false );
 	}
 	
-	public	bool	IsJunstUnlockAvator( int avatorIndex, int winCount )
+	public	bool	IsJustUnlockAvator( int avatorIndex, int winCount )
 	{
 		if( m_AvatorList != null )
 		{

@@ -21,10 +21,10 @@ public class LinearList<T> : IEnumerable
 		public Cell next;
 
 
-		public Cell( T iState, OnEvent iInitEnevt, OnEvent iExecEvent, OnEvent iEndEvent )
+		public Cell( T iState, OnEvent iInitEvent, OnEvent iExecEvent, OnEvent iEndEvent )
 		{
 			this.state = iState;
-			OnInit = iInitEnevt;
+			OnInit = iInitEvent;
 			OnExec = iExecEvent;
 			OnEnd  = iEndEvent;
 		}

@@ -846,12 +846,12 @@ public class PuzzleGenerator : Singleton<PuzzleGenerator>
     /// </summary>
     public void CallParticlePress(Vector3 iPos, PuzzleKind iKind = PuzzleKind.NONE)
     {
-        GameObject o = Instantiate(m_ReleaseParticlePrefab, iPos, Quaternion.identity) as GameObject;
+        GameObject particle = Instantiate(m_ReleaseParticlePrefab, iPos, Quaternion.identity) as GameObject;
         // 通常パネルは属性の色を付ける
         if (iKind.ToString().StartsWith("PANEL_0"))
         {
             int colorIndex = int.Parse(iKind.ToString().Replace("PANEL_", string.Empty));
-            o.GetComponent<ReleaseSmokeParticle>().SetColor(ParticleColors[colorIndex]);
+            particle.GetComponent<ReleaseSmokeParticle>().SetColor(ParticleColors[colorIndex]);
         }
     }
     /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class UIGooglePlus : UIController
 {
-	private bool m_ResultMdoe;
+	private bool m_ResultMode;
 
 	private bool m_Connected;
 
@@ -25,7 +25,7 @@ public class UIGooglePlus : UIController
 	{
 		set
 		{
-			this.m_ResultMdoe = value;
+			this.m_ResultMode = value;
 		}
 	}
 
@@ -65,7 +65,7 @@ public class UIGooglePlus : UIController
 			return;
 		}
 		Native.SNSTrackPageView("/google");
-		if (this.m_ResultMdoe)
+		if (this.m_ResultMode)
 		{
 			// The message is built synchronously through SendMessage before GooglePlusMessage is
 			// read.
@@ -98,7 +98,7 @@ public class UIGooglePlus : UIController
 		// The sign-in button is always hidden here.
 		NGUITools.SetActive(this.m_SignInButton, false);
 		NGUITools.SetActive(this.m_ShareButton, this.m_Connected);
-		if (!this.m_ResultMdoe)
+		if (!this.m_ResultMode)
 		{
 			NGUITools.SetActive(this.m_SignOutButton, this.m_Connected);
 			NGUITools.SetActive(this.m_DisconnectButton, this.m_Connected);
