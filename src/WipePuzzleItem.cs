@@ -130,7 +130,7 @@ void Update() {
     /// <param name="iIndex"> item index. </param>
     public void SetIndex(int iIndex, bool taken)
     {
-        // taken true marks the cell taken and false frees it. The index must lie inside MapIndex.
+        // true marks the cell taken and false frees it. The index must lie inside MapIndex.
         m_Index = iIndex;
         if (taken == true) {
             WipeController.GetInstance().MapIndex[m_Index] = 1;
